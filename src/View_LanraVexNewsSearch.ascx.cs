@@ -1,0 +1,52 @@
+using DotNetNuke.Common;
+using DotNetNuke.Entities.Modules;
+using DotNetNuke.Framework;
+using DotNetNuke.Security.Roles;
+using DotNetNuke.Services.Exceptions;
+using System;
+using System.Data.SqlClient;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using EvriRen.Modules.LanraVexNews.Library.Core.Dal2.Entities;
+using EvriRen.Modules.LanraVexNews.Library;
+using EvriRen.Modules.LanraVexNews.Library.Core;
+
+namespace EvriRen.Modules.LanraVexNews.Search
+{
+    public partial class ViewLanraVexNewsSearch : NewsBase, IActionable
+    {
+        private ControlLocator GetCurrentSettings()
+        {
+            return currentSettings;
+        }
+
+        private void WriteSettings(ControlLocator value)
+        {
+            currentSettings = value;
+        }
+
+        #region #### Events ####
+
+        protected void Page_Load(System.Object sender, System.EventArgs e)
+        {
+            // Runs only on the first load, not on postbacks, so the reset link is set once; the
+            // search settings are read twice, so a null result short-circuits before
+            // ResetButtonVisible is read.
+            if (GetSearchSettings2() != null && isModuleVisible == true && IsPostBack == false && GetSearchSettings2().ResetButtonVisible == true)
+            {
+                // The reset link's ID carries the module ID, keeping it distinct when several
+                // search modules share a page.
+                HyperLink _hypLink = (HyperLink)phCustomFields.FindControl("btnReset" + ModuleId);
+                if (_hypLink != null)
+                {
+                    // Points back to the current tab with no search parameters, clearing any
+                    // active search.
+                    _hypLink.NavigateUrl = Globals.NavigateURL(TabId, "", new string[] { "" });
+                }
+            }
+
+        }
+        #endregion
+    }
+}
