@@ -197,7 +197,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         private static bool IsDropDownFilter(ViewLanraVexNewsSearch.CustomFieldFilter a) {
             // Both conditions must hold. A checkbox list in any other view type, or a collapsed
             // view of another control type, does not match.
-            return ((a.GetControlType() == CFControlType.CheckboxList) 
+            return ((a.GetControlType() == CFControlType.CheckBoxList) 
                         && (a.GetViewType() == EvriRen.Modules.LanraVexNews.CustomFields.MultiElementSearchViewType.Collapsed));
         }
         
@@ -208,7 +208,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         /// <returns>The return value.</returns>
         private static bool IsDropDownFilterAlt(ViewLanraVexNewsSearch.CustomFieldFilter a) {
             // This behaves the same as IsDropDownFilter.
-            return ((a.GetControlType() == CFControlType.CheckboxList) 
+            return ((a.GetControlType() == CFControlType.CheckBoxList) 
                         && (a.GetViewType() == EvriRen.Modules.LanraVexNews.CustomFields.MultiElementSearchViewType.Collapsed));
         }
         
@@ -235,9 +235,9 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         }
         
         /// <summary>
-        /// Class ValuePair.
+        /// Class FieldValuePair.
         /// </summary>
-        private sealed class ValuePair {
+        private sealed class FieldValuePair {
             /// <summary>
             /// Both values stay null until they are set; nothing validates them.
             /// </summary>

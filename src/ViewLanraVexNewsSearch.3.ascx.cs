@@ -3,7 +3,6 @@ using DotNetNuke.Entities.Modules;
 using DotNetNuke.Entities.Modules.Actions;
 using DotNetNuke.Entities.Users;
 using DotNetNuke.Security;
-using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Services.Localization;
 using System;
 using System.Collections.Generic;
@@ -17,7 +16,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using EvriRen.Modules.LanraVexNews.Library.Core;
-using EvriRen.Modules.LanraVexNews.Library.DalProvider;
 using EvriRen.Modules.LanraVexNews.CustomFields;
 
 namespace EvriRen.Modules.LanraVexNews.Search
@@ -38,9 +36,10 @@ namespace EvriRen.Modules.LanraVexNews.Search
             // the end of the method.
             phCustomFields.Controls.Add(new LiteralControl("<tr><td class='LanraVexNews_SearchControl_TD'>" + (customFieldInfo.Token + "</td><td class='LanraVexNews_SearchControl_TD'>")));
             DropDownList ddlCFList = new DropDownList();
-            // The ID has the form controlIndex_CustomFieldID_, e.g. "3_12_" for index 3 and field
-            // 12. The postback branch looks for this same pattern inside the hidden field value,
-            // so both places must build it identically. It must also be the same on every request
+            // The ID has the form controlIndex_CustomFieldID_ddl, e.g. "3_12_ddl" for index 3 and
+            // field 12, the form that the change handler and ResetChildFields look up. The postback
+            // branch looks for its prefix "3_12_" inside the hidden field value, so both places
+            // must build it identically. It must also be the same on every request
             // so that Web Forms maps posted values and SelectedIndexChanged back to this
             // dynamically created control.
             ddlCFList.ID = string.Concat(new object[]
@@ -48,7 +47,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 controlIndex,
                 "_",
                 customFieldInfo.CustomFieldID,
-                "_"
+                "_ddl"
             });
             if (customFieldInfo.ShowLabel)
             {
@@ -75,7 +74,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 // A parent flag is kept only when some child field in the loaded collection lists
                 // this field's ID in its ParentList. Otherwise the field is treated as a plain
                 // list and no postback is wired.
-                if (!customFieldInfoCollectionFromDB.Any((CustomFieldInfo p) => p.IsChilde && p.ParentList.Contains(customFieldInfo.CustomFieldID.ToString())))
+                if (!allCFs.Any((CustomFieldInfo p) => p.IsChilde && p.ParentList.Contains(customFieldInfo.CustomFieldID.ToString())))
                 {
                     customFieldInfo.IsParent = false;
                 }
@@ -96,7 +95,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     {
                         parentIdList.Add(Convert.ToInt32(parentId));
                     }
-                    var FilteredCFList = customFieldInfoCollectionFromDB.Where(p => parentIdList.Contains(p.CustomFieldID)).ToList();
+                    var FilteredCFList = allCFs.Where(p => parentIdList.Contains(p.CustomFieldID)).ToList();
                     // The child flag is dropped only when none of the listed parents exist in the
                     // loaded collection. Whether the field counts as single or multi parent still
                     // follows the raw entry count, not how many parents were found.
@@ -150,7 +149,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                     ElementGroupRecord group = new ElementGroupRecord();
                                     group.SetId(Convert.ToInt32(parent));
                                     group.SetCount(parentValue);
-                                    group.SetSize(20);
+                                    group.SetTotal(20);
                                     // The Contains checks rely on the equality defined by
                                     // ElementGroupRecord and CustomFieldItem. Unless those types
                                     // override it, a newly created record never matches and is
@@ -259,7 +258,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                 ElementGroupRecord picked = new ElementGroupRecord();
                                 picked.SetId(childeSingleParentId);
                                 picked.SetCount(selectedCFMultiElementID2);
-                                picked.SetSize(20);
+                                picked.SetTotal(20);
                                 if (!elementGroups.Contains(picked))
                                 {
                                     elementGroups.Add(picked);

@@ -4,16 +4,13 @@ using System;
 using System.Collections.Generic;
 using System.Web.UI;
 using DotNetNuke.Services.Localization;
-using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Entities.Modules.Actions;
 using DotNetNuke.Entities.Modules;
-using EvriRen.Modules.LanraVexNews.Library.DB;
 using System.Linq;
 using System.Web.UI.WebControls;
 using EvriRen.Modules.LanraVexNews.CustomFields;
 using EvriRen.Modules.LanraVexNews.Common;
 using System.Web.UI.HtmlControls;
-using EvriRen.Modules.LanraVexNews.DB;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 
 #endregion
@@ -42,7 +39,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
             cblAny.RepeatLayout = RepeatLayout.Flow;
             // A field flagged as parent is demoted when no other field lists it in its ParentList.
             // Demoted fields get no auto-postback or change handler below.
-            if (customFieldInfo.IsParent && !allCustomFields.Any(p => p.ParentList.Contains(customFieldInfo.CustomFieldID.ToString())))
+            if (customFieldInfo.IsParent && !allCFs.Any(p => p.ParentList.Contains(customFieldInfo.CustomFieldID.ToString())))
             {
                 customFieldInfo.IsParent = false;
             }
@@ -63,7 +60,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     {
                         parentIdList.Add(Convert.ToInt32(pid));
                     }
-                    List<CustomFieldInfo> parentCustomFields = allCustomFields.Where(p => parentIdList.Contains(p.CustomFieldID)).ToList();
+                    List<CustomFieldInfo> parentCustomFields = allCFs.Where(p => parentIdList.Contains(p.CustomFieldID)).ToList();
                     // Parent ids that match no loaded field leave the field with no parents, so it
                     // falls back to the standalone path.
                     if (parentCustomFields.Count == 0)
@@ -145,7 +142,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                         ElementGroupRecord efs = new ElementGroupRecord();
                                         efs.SetId(Convert.ToInt32(parent));
                                         efs.SetLetter(cblValue);
-                                        efs.SetFieldType((int)CFControlType.CheckBoxList);
+                                        efs.SetTotal((int)CFControlType.CheckBoxList);
                                         if (!elementGroups.Contains(efs))
                                         {
                                             elementGroups.Add(efs);
@@ -253,7 +250,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                     // child field.
                                     efs.SetId(Convert.ToInt32(childeSingleParentId));
                                     efs.SetLetter(cblItemValues);
-                                    efs.SetFieldType((int)CFControlType.CheckBoxList);
+                                    efs.SetTotal((int)CFControlType.CheckBoxList);
                                     if (!elementGroups.Contains(efs))
                                     {
                                         elementGroups.Add(efs);
@@ -538,7 +535,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 lbl.ToolTip = customFieldInfo.LabelHelp;
                 // The label is registered with the locator together with the list it describes and
                 // its display text, instead of having its text set directly.
-                GetControlLocator().AddUpdate(lbl.ID, cblAny.ID, cblAny, AppSettingValues.CBListItemPrefix + customFieldInfo.LabelValue + AppSettingValues.CBListSuffix);
+                GetCurrentSettings().AddUpdate(lbl.ID, cblAny.ID, cblAny, AppSettingValues.CBListItemPrefix + customFieldInfo.LabelValue + AppSettingValues.CBListSuffix);
                 divBlockOne.Controls.Add(new LiteralControl("<span>"));
                 divBlockOne.Controls.Add(lbl);
                 divBlockOne.Controls.Add(new LiteralControl(AppSettingValues.CBListSuffix));
@@ -546,7 +543,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
             divBlockOne.Controls.Add(new LiteralControl("<span>"));
             divBlockOne.Controls.Add(cblAny);
             // The filter is recorded for the search whether or not any items were added.
-            customFields.Add(new CustomFieldFilter(cblAny.ID, null, CFControlType.CheckBoxList, MultiElementSearchViewType.Horizental));
+            customFields.Add(new CustomFieldFilter(cblAny.ID, null, CFControlType.CheckBoxList, MultiElementSearchViewType.Collapsed));
             divBlockOne.Controls.Add(new LiteralControl("</span>"));
 
             phCustomFields.Controls.Add(divBlockOne);

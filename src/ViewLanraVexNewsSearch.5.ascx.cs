@@ -7,7 +7,6 @@ using DotNetNuke.Common.Utilities;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using EvriRen.Modules.LanraVexNews.CustomFields;
-using EvriRen.Modules.LanraVexNews.Library.Singeltons;
 
 namespace EvriRen.Modules.LanraVexNews.Search
 {
@@ -27,10 +26,10 @@ namespace EvriRen.Modules.LanraVexNews.Search
             ListBox listBox = new ListBox();
             listBox.ID = controlIndex + StringTable.LocalizedStringTable.GetString(14) + customFieldInfo.CustomFieldID + StringTable.LocalizedStringTable.GetString(50);
             listBox.SelectionMode = ListSelectionMode.Multiple;
-            // A field flagged as parent is demoted when no child in searchCustomFields lists its
+            // A field flagged as parent is demoted when no child in allCFs lists its
             // id. This keeps it from wiring an auto-postback that no child would react to. The
             // check is a substring test on ParentList, so it depends on how ParentList is written.
-            if (customFieldInfo.IsParent && !searchCustomFields.Any(field => field.IsChilde && field.ParentList.Contains(customFieldInfo.CustomFieldID.ToString())))
+            if (customFieldInfo.IsParent && !allCFs.Any(field => field.IsChilde && field.ParentList.Contains(customFieldInfo.CustomFieldID.ToString())))
                 customFieldInfo.IsParent = false;
             bool hasMultiParents = false;
             int childeSingleParentId = 0;
@@ -50,7 +49,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     // this search and is still a parent after the demotion above. Fields are
                     // processed one at a time, so a parent's IsParent may already have been
                     // cleared by an earlier call.
-                    var existParent = searchCustomFields.Where(field => parentIdList.Contains(field.CustomFieldID) && field.IsParent).ToList();
+                    var existParent = allCFs.Where(field => parentIdList.Contains(field.CustomFieldID) && field.IsParent).ToList();
                     if (existParent.Count == 0)
                         customFieldInfo.IsChilde = false;
                     else
@@ -113,7 +112,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                         var elementGroup = new ElementGroupRecord();
                                         elementGroup.SetId(Convert.ToInt32(_parentIdStr));
                                         elementGroup.SetLetter(keyValue);
-                                        elementGroup.SetControlType(23);
+                                        elementGroup.SetTotal(23);
                                         // Contains relies on the equality defined by
                                         // ElementGroupRecord; with reference equality a fresh
                                         // instance is never found and duplicates are added.
@@ -209,7 +208,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                     var elementGroup = new ElementGroupRecord();
                                     elementGroup.SetId(childeSingleParentId);
                                     elementGroup.SetLetter(keyValue);
-                                    elementGroup.SetControlType(23);
+                                    elementGroup.SetTotal(23);
                                     if (!this.elementGroups.Contains(elementGroup))
                                         this.elementGroups.Add(elementGroup);
 
@@ -472,7 +471,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
             multiField.Controls.Add(listBox);
             // The filter is registered with the list box ID built above, so that ID must match
             // whatever later reads the selections by ID. The label is null when ShowLabel is off.
-            this.customFields.Add(new CustomFieldFilter(listBox.ID, customFieldInfo.ShowLabel ? customFieldInfo.LabelValue : null, CFControlType.DropDownMulti, EvriRen.Modules.LanraVexNews.CustomFields.MultiElementSearchViewType.FieldElements));
+            this.customFields.Add(new CustomFieldFilter(listBox.ID, customFieldInfo.ShowLabel ? customFieldInfo.LabelValue : null, CFControlType.DropDownMulti, EvriRen.Modules.LanraVexNews.CustomFields.MultiElementSearchViewType.CheckboxListNoExpand));
             multiField.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.GetString(1586)));
             phCustomFields.Controls.Add(multiField);
         }

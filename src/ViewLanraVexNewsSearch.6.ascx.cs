@@ -7,12 +7,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using DotNetNuke.Entities.Modules;
 using DotNetNuke.Services.Localization;
-using EvriRen.Modules.LanraVexNews.Common.DataStructure;
 using EvriRen.Modules.LanraVexNews.Common.View;
 using EvriRen.Modules.LanraVexNews.CustomFields;
-using EvriRen.Modules.LanraVexNews.Search.DataStructure;
-using EvriRen.Modules.LanraVexNews.Library.Controllers;
-using EvriRen.Modules.LanraVexNews.Library.Data;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 
 namespace EvriRen.Modules.LanraVexNews.Search
@@ -88,7 +84,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
             {
                 // When the field has no elements, the list shows one disabled placeholder item
                 // with an empty value, so it cannot submit a filter.
-                rblElements.Items.Add(new ListItem(StringTable.LocalizedStringTable.YUr9LDyg9A(2030), ""));
+                rblElements.Items.Add(new ListItem(StringTable.LocalizedStringTable.GetString(2030), ""));
                 rblElements.Enabled = false;
             }
 
@@ -102,26 +98,26 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
                 // The label is registered against the radio list so the locator can tie it to that
                 // control.
-                GetControlLocator().AddUpdate(lblLabel.ID, rblElements.ID, rblElements, StringTable.LocalizedStringTable.YUr9LDyg9A(152)
-                    + customFieldInfo.LabelValue + StringTable.LocalizedStringTable.YUr9LDyg9A(168));
-                phCustomFields.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.YUr9LDyg9A(2044)));
+                GetCurrentSettings().AddUpdate(lblLabel.ID, rblElements.ID, rblElements, StringTable.LocalizedStringTable.GetString(152)
+                    + customFieldInfo.LabelValue + StringTable.LocalizedStringTable.GetString(168));
+                phCustomFields.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.GetString(2044)));
                 phCustomFields.Controls.Add(lblLabel);
                 // Disposing the label right after adding it does not remove it from the Controls
                 // collection. It still renders as part of the placeholder.
                 lblLabel.Dispose();
-                phCustomFields.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.YUr9LDyg9A(168)));
+                phCustomFields.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.GetString(168)));
             }
-            phCustomFields.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.YUr9LDyg9A(2128)));
+            phCustomFields.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.GetString(2128)));
             // Each item is wrapped in the same markup pieces used around the label and floated
             // left, so the items line up side by side.
             foreach (ListItem li in rblElements.Items)
             {
-                li.Text = StringTable.LocalizedStringTable.YUr9LDyg9A(152) + li.Text + StringTable.LocalizedStringTable.YUr9LDyg9A(168);
+                li.Text = StringTable.LocalizedStringTable.GetString(152) + li.Text + StringTable.LocalizedStringTable.GetString(168);
                 li.Attributes.Add("style", "display:block;float:left;");
             }
             phCustomFields.Controls.Add(rblElements);
-            phCustomFields.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.YUr9LDyg9A(1586)));
-            phCustomFields.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.YUr9LDyg9A(168)));
+            phCustomFields.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.GetString(1586)));
+            phCustomFields.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.GetString(168)));
         }
 
         #endregion
@@ -145,8 +141,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     if (GetSearchSettings2().Visibility == Visibility.DetailsOnly)
                     {
                         int articleId;
-                        if (Request.QueryString[StringTable.LocalizedStringTable.YUr9LDyg9A(2352)] == null
-                            || !int.TryParse(Request.QueryString[StringTable.LocalizedStringTable.YUr9LDyg9A(2352)], out articleId))
+                        if (Request.QueryString[StringTable.LocalizedStringTable.GetString(2352)] == null
+                            || !int.TryParse(Request.QueryString[StringTable.LocalizedStringTable.GetString(2352)], out articleId))
                         {
                             isModuleVisible = false;
                         }
@@ -158,8 +154,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         // when a numeric article id is present. Any other visibility value falls
                         // through here and leaves the module visible.
                         if (GetSearchSettings2().Visibility == Visibility.HideOnDetails
-                            && Request.QueryString[StringTable.LocalizedStringTable.YUr9LDyg9A(2352)] != null
-                            && int.TryParse(Request.QueryString[StringTable.LocalizedStringTable.YUr9LDyg9A(2352)], out articleId))
+                            && Request.QueryString[StringTable.LocalizedStringTable.GetString(2352)] != null
+                            && int.TryParse(Request.QueryString[StringTable.LocalizedStringTable.GetString(2352)], out articleId))
                         {
                             isModuleVisible = false;
                         }
@@ -168,7 +164,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
                 if (isModuleVisible)
                 {
-                    string moduleTitle = _(StringTable.LocalizedStringTable.YUr9LDyg9A(2374) + ModuleId + StringTable.LocalizedStringTable.YUr9LDyg9A(2402));
+                    string moduleTitle = _(StringTable.LocalizedStringTable.GetString(2374) + ModuleId + StringTable.LocalizedStringTable.GetString(2402));
                     if (!string.IsNullOrEmpty(moduleTitle))
                     {
                         ModuleConfiguration.ModuleTitle = moduleTitle;
@@ -204,9 +200,9 @@ namespace EvriRen.Modules.LanraVexNews.Search
                             {
                                 isAdvancedMode = true;
                                 litSettingsInfo.Visible = true;
-                                litSettingsInfo.Text = StringTable.LocalizedStringTable.YUr9LDyg9A(2416)
-                                    + _(StringTable.LocalizedStringTable.YUr9LDyg9A(2466))
-                                    + StringTable.LocalizedStringTable.YUr9LDyg9A(2512);
+                                litSettingsInfo.Text = StringTable.LocalizedStringTable.GetString(2416)
+                                    + _(StringTable.LocalizedStringTable.GetString(2466))
+                                    + StringTable.LocalizedStringTable.GetString(2512);
                             }
                             else
                             {
@@ -223,18 +219,18 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                 // it becomes currentPageNumber. If the separator is missing,
                                 // IndexOf returns -1 and Substring throws, so the outer catch
                                 // shows the settings warning to administrators and logs the error.
-                                if (int.TryParse(displayResults.Substring(0, displayResults.IndexOf(StringTable.LocalizedStringTable.YUr9LDyg9A(2528))), out TabId)
-                                    && int.TryParse(displayResults.Substring(displayResults.IndexOf(StringTable.LocalizedStringTable.YUr9LDyg9A(2528)) + 1), out currentPageNumber))
+                                if (int.TryParse(displayResults.Substring(0, displayResults.IndexOf(StringTable.LocalizedStringTable.GetString(2528))), out TabId)
+                                    && int.TryParse(displayResults.Substring(displayResults.IndexOf(StringTable.LocalizedStringTable.GetString(2528)) + 1), out currentPageNumber))
                                 {
                                     if (UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || UserInfo.IsSuperUser)
                                     {
-                                        if (!_IsModuleValid(currentPageNumber, TabId, StringTable.LocalizedStringTable.YUr9LDyg9A(2534)))
+                                        if (!_IsModuleValid(currentPageNumber, TabId, StringTable.LocalizedStringTable.GetString(2534)))
                                         {
                                             isAdvancedMode = true;
                                             litSettingsInfo.Visible = true;
-                                            litSettingsInfo.Text = StringTable.LocalizedStringTable.YUr9LDyg9A(2416)
-                                                + _(StringTable.LocalizedStringTable.YUr9LDyg9A(2560))
-                                                + StringTable.LocalizedStringTable.YUr9LDyg9A(2512);
+                                            litSettingsInfo.Text = StringTable.LocalizedStringTable.GetString(2416)
+                                                + _(StringTable.LocalizedStringTable.GetString(2560))
+                                                + StringTable.LocalizedStringTable.GetString(2512);
                                         }
                                     }
                                     // PageIndex is set whenever both numbers parse, even when the
@@ -247,9 +243,9 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                 {
                                     isAdvancedMode = true;
                                     litSettingsInfo.Visible = true;
-                                    litSettingsInfo.Text = StringTable.LocalizedStringTable.YUr9LDyg9A(2416)
-                                        + _(StringTable.LocalizedStringTable.YUr9LDyg9A(2594))
-                                        + StringTable.LocalizedStringTable.YUr9LDyg9A(2512);
+                                    litSettingsInfo.Text = StringTable.LocalizedStringTable.GetString(2416)
+                                        + _(StringTable.LocalizedStringTable.GetString(2594))
+                                        + StringTable.LocalizedStringTable.GetString(2512);
                                 }
                             }
                         }
@@ -259,11 +255,11 @@ namespace EvriRen.Modules.LanraVexNews.Search
                             {
                                 isAdvancedMode = true;
                                 litSettingsInfo.Visible = true;
-                                litSettingsInfo.Text = StringTable.LocalizedStringTable.YUr9LDyg9A(2416)
-                                    + _(StringTable.LocalizedStringTable.YUr9LDyg9A(2594))
-                                    + StringTable.LocalizedStringTable.YUr9LDyg9A(2512);
+                                litSettingsInfo.Text = StringTable.LocalizedStringTable.GetString(2416)
+                                    + _(StringTable.LocalizedStringTable.GetString(2594))
+                                    + StringTable.LocalizedStringTable.GetString(2512);
                             }
-                            DataAccess.LogException(ex, StringTable.LocalizedStringTable.YUr9LDyg9A(2638), UserId, PortalSettings);
+                            DataAccess.LogException(ex, StringTable.LocalizedStringTable.GetString(2638), UserId, PortalSettings);
                         }
 
                         // Portal settings, module settings and permissions are loaded only for
@@ -291,59 +287,59 @@ namespace EvriRen.Modules.LanraVexNews.Search
                             {
                                 if (GetSearchSettings2().SearchEventsLimitByDays.HasValue)
                                 {
-                                    ExtraQuery = StringTable.LocalizedStringTable.YUr9LDyg9A(2800) + GetSearchSettings2().SearchEventsLimitByDays;
+                                    ExtraQuery = StringTable.LocalizedStringTable.GetString(2800) + GetSearchSettings2().SearchEventsLimitByDays;
                                 }
                             }
                             else if (GetSearchSettings2().SearchArticles)
                             {
-                                ExtraQuery = StringTable.LocalizedStringTable.YUr9LDyg9A(2814);
+                                ExtraQuery = StringTable.LocalizedStringTable.GetString(2814);
                             }
                             else if (GetSearchSettings2().SearchEvents)
                             {
                                 if (GetSearchSettings2().SearchEventsLimitByDays.HasValue)
                                 {
-                                    ExtraQuery = StringTable.LocalizedStringTable.YUr9LDyg9A(2828) + GetSearchSettings2().SearchEventsLimitByDays;
+                                    ExtraQuery = StringTable.LocalizedStringTable.GetString(2828) + GetSearchSettings2().SearchEventsLimitByDays;
                                 }
                                 else
                                 {
-                                    ExtraQuery = StringTable.LocalizedStringTable.YUr9LDyg9A(2852);
+                                    ExtraQuery = StringTable.LocalizedStringTable.GetString(2852);
                                 }
                             }
-                            pnlSimpleSearch.CssClass = StringTable.LocalizedStringTable.YUr9LDyg9A(2866)
+                            pnlSimpleSearch.CssClass = StringTable.LocalizedStringTable.GetString(2866)
                                 + (GetSearchSettings2().SearchButtonPosition == "" ? "" : GetSearchSettings2().SearchButtonPosition);
                             pnlSimpleSearch.Visible = true;
                             // All three controls share one validation group tied to ModuleId. This
                             // keeps two search boxes on the same page from validating each other's
                             // input.
-                            tbSearchText.ValidationGroup = StringTable.LocalizedStringTable.YUr9LDyg9A(408) + ModuleId;
-                            btnSearch.ValidationGroup = StringTable.LocalizedStringTable.YUr9LDyg9A(408) + ModuleId;
-                            rfvtbSearchText.ValidationGroup = StringTable.LocalizedStringTable.YUr9LDyg9A(408) + ModuleId;
+                            tbSearchText.ValidationGroup = StringTable.LocalizedStringTable.GetString(408) + ModuleId;
+                            btnSearch.ValidationGroup = StringTable.LocalizedStringTable.GetString(408) + ModuleId;
+                            rfvtbSearchText.ValidationGroup = StringTable.LocalizedStringTable.GetString(408) + ModuleId;
                             // When this query string key is present, the required-text validator
                             // is turned off, so an empty search can still post.
-                            if (Request.QueryString[StringTable.LocalizedStringTable.YUr9LDyg9A(2896)] != null)
+                            if (Request.QueryString[StringTable.LocalizedStringTable.GetString(2896)] != null)
                             {
                                 rfvtbSearchText.Enabled = false;
                             }
-                            string firstAttribute = _(StringTable.LocalizedStringTable.YUr9LDyg9A(2918));
+                            string firstAttribute = _(StringTable.LocalizedStringTable.GetString(2918));
                             if (!string.IsNullOrEmpty(firstAttribute))
                             {
-                                tbSearchText.Attributes.Add(StringTable.LocalizedStringTable.YUr9LDyg9A(2962), firstAttribute);
+                                tbSearchText.Attributes.Add(StringTable.LocalizedStringTable.GetString(2962), firstAttribute);
                             }
-                            string secondAttribute = _(StringTable.LocalizedStringTable.YUr9LDyg9A(2988));
+                            string secondAttribute = _(StringTable.LocalizedStringTable.GetString(2988));
                             if (!string.IsNullOrEmpty(secondAttribute))
                             {
-                                tbSearchText.Attributes.Add(StringTable.LocalizedStringTable.YUr9LDyg9A(3026), secondAttribute);
+                                tbSearchText.Attributes.Add(StringTable.LocalizedStringTable.GetString(3026), secondAttribute);
                             }
-                            string thirdAttribute = _(StringTable.LocalizedStringTable.YUr9LDyg9A(3040));
+                            string thirdAttribute = _(StringTable.LocalizedStringTable.GetString(3040));
                             if (!string.IsNullOrEmpty(thirdAttribute))
                             {
-                                tbSearchText.Attributes.Add(StringTable.LocalizedStringTable.YUr9LDyg9A(3086), thirdAttribute);
+                                tbSearchText.Attributes.Add(StringTable.LocalizedStringTable.GetString(3086), thirdAttribute);
                             }
                         }
                     }
                     catch (Exception ex)
                     {
-                        DataAccess.LogException(ex, StringTable.LocalizedStringTable.YUr9LDyg9A(3110), UserId, PortalSettings);
+                        DataAccess.LogException(ex, StringTable.LocalizedStringTable.GetString(3110), UserId, PortalSettings);
                     }
                 }
                 else

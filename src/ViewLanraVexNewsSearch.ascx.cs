@@ -309,7 +309,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         /// <summary>
         /// Recursively empties and disables every list below senderCustomFieldID in one layout row
         /// and drops their filter entries. childControlTypeID picks the control kind: 20 for
-        /// dropdowns ("_ddl"), 23 for checkbox lists ("_cblst"); any other value does nothing.
+        /// dropdowns ("_ddl"), 23 for checkbox lists ("_0"); any other value does nothing.
         /// Recursion ends where a field has no dependents or the control is not found.
         /// </summary>
         private void ResetChildFields(int senderCustomFieldID, int layoutRowID, int childControlTypeID) {
@@ -347,7 +347,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                             break;
 
                         case 23:
-                            CheckBoxList cblst = phCustomFields.FindControl((layoutRowID) + "_" + (parent.CustomFieldID) + "_cblst") as CheckBoxList;
+                            CheckBoxList cblst = phCustomFields.FindControl((layoutRowID) + "_" + (parent.CustomFieldID) + "_0") as CheckBoxList;
                             if (cblst != null) {
                                 this.ResetChildFields(parent.CustomFieldID, layoutRowID, 23);
                                 // For checkbox lists the wrapping div is hidden as well, located

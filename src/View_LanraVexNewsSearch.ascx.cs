@@ -1,14 +1,11 @@
 using DotNetNuke.Common;
 using DotNetNuke.Entities.Modules;
 using DotNetNuke.Framework;
-using DotNetNuke.Security.Roles;
-using DotNetNuke.Services.Exceptions;
 using System;
 using System.Data.SqlClient;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using EvriRen.Modules.LanraVexNews.Library.Core.Dal2.Entities;
 using EvriRen.Modules.LanraVexNews.Library;
 using EvriRen.Modules.LanraVexNews.Library.Core;
 

@@ -14,7 +14,6 @@ namespace EvriRen.Modules.LanraVexNews.Search
     using System.Web.UI.WebControls;
     using System.Web.UI.WebControls.WebParts;
 
-    using EvriRen.Modules.LanraVexNews.Library.Model;
     using System.IO;
     using System.Threading;
     using System.Globalization;
@@ -29,8 +28,6 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
     using EvriRen.Modules.LanraVexNews.CustomFields;
     using EvriRen.Modules.LanraVexNews.Common.View;
-    using EvriRen.Modules.LanraVexNews.CoupledControls;
-    using EvriRen.Modules.LanraVexNews.Fields;
 
     using Strings = global::StringTable.LocalizedStringTable;
 
@@ -65,7 +62,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 // In this mode the module renders a list of letter links with article counts and
                 // returns early, so none of the filter or autocomplete scripts below are
                 // registered.
-                if (this.GetSearchSettings2().SearchType == SearchType.SearchResultPage)
+                if (this.GetSearchSettings2().SearchType == SearchType.Filter)
                 {
                     var html = new StringBuilder();
                     // Exits only when both setting objects are null; if just newsPortalSettings is
@@ -200,13 +197,13 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 #endregion
 
                 #region DropDownMode
-                if (this.GetSearchSettings2().SearchType == SearchType.DropDownSearchControl)
+                if (this.GetSearchSettings2().SearchType == SearchType.Advanced)
                 {
                     #region include js
                     // The control locator renders only when present, before the filter controls
                     // receive their attributes and scripts.
-                    if (this.GetControlLocator() != null)
-                        this.GetControlLocator().Render();
+                    if (this.GetCurrentSettings() != null)
+                        this.GetCurrentSettings().Render();
 
                     // Each checkbox in a matching list starts with choosedValue "0", which gives
                     // the client script a defined starting state.
@@ -618,7 +615,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 #endregion
 
                 #region AutocompleteMode
-                else if (this.GetSearchSettings2().SearchType == SearchType.AutoCompleteTextBox)
+                else if (this.GetSearchSettings2().SearchType == SearchType.Simple)
                 {
                     if (this.GetSearchSettings2().AutoComplete)
                     {
@@ -698,7 +695,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
                     // The box is prefilled only when the URL's module id is an integer equal to
                     // this module, so several search modules on one page keep their own text.
-                    if (this.GetSearchSettings2().SearchType == SearchType.AutoCompleteTextBox
+                    if (this.GetSearchSettings2().SearchType == SearchType.Simple
                             && this.Request.QueryString[Strings.GetString(2896)] != null
                             && this.Request.QueryString[Strings.GetString(8270)] != null)
                     {

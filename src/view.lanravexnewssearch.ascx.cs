@@ -1,25 +1,16 @@
 using EvriRen.Modules.LanraVexNews.Library.Core;
 using DotNetNuke.Entities.Modules.Actions;
-using DotNetNuke.Framework.Providers;
-using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Entities.Users;
 using DotNetNuke.Services.Localization;
 using DotNetNuke.Entities.Modules;
-using DotNetNuke.Entities.Profile;
-using DotNetNuke.Framework.JavaScriptLibraries;
 using DotNetNuke.Security;
-using DotNetNuke.Security.Permissions;
 using System.Data;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using EvriRen.Modules.LanraVexNews.Library.Data;
-using EvriRen.Modules.LanraVexNews.Library.Core.Utilities.Utilities;
 using System.Web.Script.Serialization;
-using EvriRen.Modules.LanraVexNews.Library.Core.Utilities;
-using EvriRen.Modules.LanraVexNews.Library.Core.Utilities.LicenseManager;
 using EvriRen.Modules.LanraVexNews.CustomFields;
 
 

@@ -2,15 +2,12 @@ using DotNetNuke.Common;
 using System.Linq;
 using System;
 using DotNetNuke.Security;
-using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Entities.Modules;
 using DotNetNuke.Common.Utilities;
 using DotNetNuke.Entities.Tabs;
 using DotNetNuke.Entities.Users;
 using DotNetNuke.Services.Localization;
-using EvriRen.Modules.LanraVexNews.Library.Providers;
 using EvriRen.Modules.LanraVexNews.Library.Core;
-using EvriRen.Modules.LanraVexNews.Library.Utilities;
 using EvriRen.Modules.LanraVexNews.Search.Utilities;
 using System.Collections.Generic;
 using System.Web.UI.WebControls;
@@ -19,7 +16,6 @@ using System.Web.UI;
 using System.Xml.Linq;
 using System.Web.UI.HtmlControls;
 using EvriRen.Modules.LanraVexNews.CustomFields;
-using DotNetNuke.Services.Log.EventLog;
 
 namespace EvriRen.Modules.LanraVexNews.Search
 {
@@ -94,7 +90,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                             // Only the first child field of the sender is checked here, to decide
                             // whether to query the child elements at all. The elements themselves
                             // can belong to several child fields.
-                            CustomFieldInfo childCFInfo = customFields.Where(ec => ec.ParentCustomFieldID == senderCustomFieldID).FirstOrDefault();
+                            CustomFieldInfo childCFInfo = allCFs.Where(ec => ec.ParentCustomFieldID == senderCustomFieldID).FirstOrDefault();
                             List<CFMultiElementInfo> cfMultiElements = null;
                             if (childCFInfo != null)
                             {
@@ -325,7 +321,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                 // The lookup returned no elements, so every child of the sender is
                                 // reset, emptied, disabled and hidden. Only check box list
                                 // children are handled in this branch.
-                                List<CustomFieldInfo> childCFAll = customFields.Where(ccf => ccf.ParentCustomFieldID == senderCustomFieldID).ToList();
+                                List<CustomFieldInfo> childCFAll = allCFs.Where(ccf => ccf.ParentCustomFieldID == senderCustomFieldID).ToList();
                                 if (childCFAll.Any())
                                 {
                                     foreach (CustomFieldInfo singlChCF in childCFAll)
@@ -353,7 +349,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                             // whether a check box list or a list box, has its remembered values
                             // reset. Both its container and its validation span are hidden, and
                             // the child is cleared and disabled.
-                            List<CustomFieldInfo> childCFAll = customFields.Where(ccf => ccf.ParentCustomFieldID == senderCustomFieldID).ToList();
+                            List<CustomFieldInfo> childCFAll = allCFs.Where(ccf => ccf.ParentCustomFieldID == senderCustomFieldID).ToList();
                             if (childCFAll.Any())
                             {
                                 foreach (CustomFieldInfo singlChCF in childCFAll)

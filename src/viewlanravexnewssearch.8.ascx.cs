@@ -11,14 +11,10 @@ using DotNetNuke.Common;
 using DotNetNuke.Entities.Modules;
 using DotNetNuke.Entities.Portals;
 using DotNetNuke.Entities.Tabs;
-using DotNetNuke.Security.Permissions;
-using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Services.Localization;
 using DotNetNuke.Services.Url.FriendlyUrl;
 using EvriRen.Modules.LanraVexNews.CommonHelper;
 using EvriRen.Modules.LanraVexNews.CustomFields;
-using EvriRen.Modules.LanraVexNews.Library.Business;
-using EvriRen.Modules.LanraVexNews.Library.Entities;
 
 namespace EvriRen.Modules.LanraVexNews.Search {
     public partial class ViewLanraVexNewsSearch : Library.Core.NewsBase, IActionable {
@@ -32,13 +28,13 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             // The field-filter path runs only when the search type is field search, pendingItemId
             // is set and at least one field exists; otherwise the keyword box is used, even if
             // field controls were rendered.
-            if (GetSearchSettings2().SearchType == SearchType.CustomFieldsSearch && pendingItemId != null && CustomFields.Count() > 0) {
+            if (GetSearchSettings2().SearchType == SearchType.Advanced && pendingItemId != null && allCFs.Count() > 0) {
                 // Base part of every field search: page index, optional aid and section, the "adv"
                 // marker, this module's id and a fixed sort key. Each filter below appends
                 // "&name=value&", so doubled ampersands are expected; the redirect step drops the
                 // empty segments they produce.
                 query = "?value=" + PageIndex + (string.IsNullOrEmpty(selectedLetter) ? "" : "&aid=" + selectedLetter) + (selectedCategoryId != 0 ? "&section=" + selectedCategoryId : "") + "&cf=adv&searchModId=" + ModuleId + "&searchSortBy=NewsArticleID";
-                foreach (CustomFieldInfo c in CustomFields) {
+                foreach (CustomFieldInfo c in allCFs) {
                     switch ((CFControlType)c.ControlTypeID) {
                         case (CFControlType.Text):
                             // Control ids are built as controlIndex + prefix + field id + "_", so
