@@ -1,5 +1,6 @@
 -- Example data: one portal with a search module per mode, each on its own tab, and the
 -- results tab (4) that their DisplayResults names.
+INSERT INTO HostSettings (SettingName, SettingValue) VALUES ('UseFriendlyUrls', 'N');
 INSERT INTO Portals (PortalID, PortalName) VALUES (0, 'Example portal');
 INSERT INTO Tabs (TabID, PortalID, TabName) VALUES (1, 0, 'Search'), (2, 0, 'Letters'), (3, 0, 'Fields'), (4, 0, 'Results');
 INSERT INTO Modules (ModuleID, TabID, PortalID, ModuleTitle, ControlSrc, EditRoles) VALUES

@@ -2,9 +2,7 @@
 // actions, with the members that the search control and the example host call.
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
-using System.Web;
 using System.Web.UI;
 using DotNetNuke.Data;
 using DotNetNuke.Entities.Portals;
@@ -15,10 +13,17 @@ namespace DotNetNuke.Entities.Host
 {
     public static class Host
     {
-        /// <summary>The host setting UseFriendlyUrls of web.config.</summary>
+        /// <summary>The host setting UseFriendlyUrls ("Y" for on) of the table HostSettings.</summary>
         public static bool UseFriendlyUrls
         {
-            get { return ConfigurationManager.AppSettings["UseFriendlyUrls"] == "true"; }
+            get
+            {
+                using (SqliteConnection connection = HostData.Open())
+                using (SqliteDataReader reader = HostData.Read(connection, "SELECT SettingValue FROM HostSettings WHERE SettingName = 'UseFriendlyUrls'"))
+                {
+                    return reader.Read() && reader.GetString(0) == "Y";
+                }
+            }
         }
     }
 }

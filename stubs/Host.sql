@@ -1,4 +1,8 @@
 -- Stand-in for the DotNetNuke host (see README): the host tables that the stand-in reads.
+CREATE TABLE HostSettings (
+    SettingName TEXT PRIMARY KEY,
+    SettingValue TEXT NOT NULL
+);
 CREATE TABLE Portals (
     PortalID INTEGER PRIMARY KEY,
     PortalName TEXT NOT NULL,

@@ -62,6 +62,17 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Adds a tab with one search module, both with that id, and the module's search
+        /// settings when columns are given.
+        /// </summary>
+        public void AddModule(int id, string columns, string values)
+        {
+            Sql("INSERT INTO Tabs (TabID, PortalID, TabName) VALUES (" + id + ", 0, 'Tab" + id + "');"
+                + "INSERT INTO Modules (ModuleID, TabID, PortalID, ControlSrc, EditRoles) VALUES (" + id + ", " + id + ", 0, '~/DesktopModules/LanraVexNews/Search/ViewLanraVexNewsSearch.ascx', 'Editors');"
+                + (columns == null ? "" : "INSERT INTO SearchSettings (ModuleID, PortalID, " + columns + ") VALUES (" + id + ", 0, " + values + ");"));
+        }
+
         public Page Get(string query)
         {
             return new Page(query, host.Process("GET", query, null));
@@ -217,6 +228,8 @@ namespace Tests
                     return "application/x-www-form-urlencoded";
                 if (body != null && index == HeaderContentLength)
                     return body.Length.ToString();
+                if (index == HeaderUserAgent)
+                    return "Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/120.0 Safari/537.36";
                 return base.GetKnownRequestHeader(index);
             }
 
