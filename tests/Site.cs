@@ -53,12 +53,18 @@ namespace Tests
         /// <summary>Runs SQL against the site's database.</summary>
         public void Sql(string sql)
         {
+            Scalar(sql);
+        }
+
+        /// <summary>Runs SQL against the site's database and returns the first value as text.</summary>
+        public string Scalar(string sql)
+        {
             using (SqliteConnection connection = new SqliteConnection("Data Source=" + Path.Combine(directory, "App_Data/news.db")))
             {
                 connection.Open();
                 SqliteCommand command = connection.CreateCommand();
                 command.CommandText = sql;
-                command.ExecuteNonQuery();
+                return Convert.ToString(command.ExecuteScalar());
             }
         }
 
