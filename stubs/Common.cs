@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Web;
-using System.Web.Caching;
 using System.Web.Hosting;
 using System.Xml;
 using DotNetNuke.Entities.Portals;
@@ -89,23 +88,17 @@ namespace DotNetNuke.Services.Localization
 
         private static Dictionary<string, string> Load(string virtualPath)
         {
-            string cacheKey = "Localization:" + virtualPath;
-            Dictionary<string, string> resources = HttpRuntime.Cache[cacheKey] as Dictionary<string, string>;
-            if (resources == null)
+            Dictionary<string, string> resources = new Dictionary<string, string>();
+            string path = HostingEnvironment.MapPath(virtualPath);
+            if (System.IO.File.Exists(path))
             {
-                resources = new Dictionary<string, string>();
-                string path = HostingEnvironment.MapPath(virtualPath);
-                if (System.IO.File.Exists(path))
+                XmlDocument document = new XmlDocument();
+                document.Load(path);
+                foreach (XmlElement data in document.SelectNodes("/root/data"))
                 {
-                    XmlDocument document = new XmlDocument();
-                    document.Load(path);
-                    foreach (XmlElement data in document.SelectNodes("/root/data"))
-                    {
-                        XmlNode value = data.SelectSingleNode("value");
-                        resources[data.GetAttribute("name")] = value == null ? "" : value.InnerText;
-                    }
+                    XmlNode value = data.SelectSingleNode("value");
+                    resources[data.GetAttribute("name")] = value == null ? "" : value.InnerText;
                 }
-                HttpRuntime.Cache.Insert(cacheKey, resources, new CacheDependency(path));
             }
             return resources;
         }

@@ -25,6 +25,12 @@ namespace Tests
     {
         private static readonly Dictionary<string, Site> sites = new Dictionary<string, Site>();
         private readonly string directory;
+
+        /// <summary>The site's folder.</summary>
+        public string Directory
+        {
+            get { return directory; }
+        }
         private readonly Host host;
 
         private Site(string user)

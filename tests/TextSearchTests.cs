@@ -56,6 +56,11 @@ namespace Tests
             // The search key in the query turns the required-text check off.
             Assert.Contains("module4_rfvtbSearchText.enabled = \"False\";", page.Html);
 
+            // Linked from the news details, results open where the results module's settings say.
+            site.AddModule(12, "SearchType, AutoComplete, AutocompleteLinkFromNewsDetails", "0, 1, 1");
+            site.Sql("INSERT INTO ModuleSettings (ModuleID, WhereToOpenModuleId, WhereToOpenTabId) VALUES (12, 9, 8)");
+            Assert.Contains("{11648}9{11704}8{11764}", site.Get("tabid=12").Element("module12_upSearch"));
+
             page = site.Get("tabid=4&{2896}=old%20news&{8270}=1");
             Assert.Equal("", page.Value("module4_tbSearchText"));
             Assert.DoesNotContain("module4_rfvtbSearchText.enabled", site.Get("tabid=4").Html);
