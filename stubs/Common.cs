@@ -86,19 +86,26 @@ namespace DotNetNuke.Services.Localization
             return resources.TryGetValue(key.Contains(".") ? key : key + ".Text", out value) ? value : null;
         }
 
+        /// <summary>The file's keys, parsed once for each version of the file.</summary>
         private static Dictionary<string, string> Load(string virtualPath)
         {
-            Dictionary<string, string> resources = new Dictionary<string, string>();
             string path = HostingEnvironment.MapPath(virtualPath);
-            if (System.IO.File.Exists(path))
+            string cacheKey = "Localization:" + path + ":" + System.IO.File.GetLastWriteTimeUtc(path).Ticks;
+            Dictionary<string, string> resources = HttpRuntime.Cache[cacheKey] as Dictionary<string, string>;
+            if (resources == null)
             {
-                XmlDocument document = new XmlDocument();
-                document.Load(path);
-                foreach (XmlElement data in document.SelectNodes("/root/data"))
+                resources = new Dictionary<string, string>();
+                if (System.IO.File.Exists(path))
                 {
-                    XmlNode value = data.SelectSingleNode("value");
-                    resources[data.GetAttribute("name")] = value == null ? "" : value.InnerText;
+                    XmlDocument document = new XmlDocument();
+                    document.Load(path);
+                    foreach (XmlElement data in document.SelectNodes("/root/data"))
+                    {
+                        XmlNode value = data.SelectSingleNode("value");
+                        resources[data.GetAttribute("name")] = value == null ? "" : value.InnerText;
+                    }
                 }
+                HttpRuntime.Cache.Insert(cacheKey, resources);
             }
             return resources;
         }
