@@ -1,4 +1,7 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="EvriRen.Modules.LanraVexNews.Search.ViewLanraVexNewsSearch" %>
+<script type="text/javascript">
+    function display(letter, url) { window.location.href = url; }
+</script>
 <div class="<%= MainDivClass %>">
     <asp:UpdatePanel ID="upSearch" runat="server">
         <ContentTemplate>

@@ -33,6 +33,7 @@ namespace Tests
             Assert.Equal(1, Count(page, 2, "{8518}"));
             Assert.Equal(7, Count(page, 2, "{8414}"));
             Assert.Contains("onclick=\"display('A','/Default.aspx?tabid=2&amp;Letter=0&amp;mid=2&amp;page=A')\"", Link(page, 2, "A"));
+            Assert.Contains("function display(letter, url) { window.location.href = url; }", page.Html);
 
             // Editors of the module also count the article that is not approved yet.
             page = Site.For("editor").Get("tabid=2");
