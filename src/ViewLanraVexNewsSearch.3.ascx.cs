@@ -455,12 +455,12 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         int selectedValue = 0;
                         string[] arrSplit = lastTriggeredControl.Split(":".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
-                        // Entries are matched by substring on the field ID and only the first
-                        // match is used. An entry that does not split into exactly two parts, or
-                        // whose value does not parse, leaves selectedValue at 0.
+                        // Entries are matched by this control's prefix and only the first match
+                        // is used. An entry that does not split into exactly two parts, or whose
+                        // value does not parse, leaves selectedValue at 0.
                         var selectedIndex = Array.FindAll(arrSplit, delegate(string s)
                         {
-                            return s.Contains(customFieldInfo.CustomFieldID.ToString());
+                            return s.StartsWith(string.Concat(new object[] { controlIndex, "_", customFieldInfo.CustomFieldID, "_" }));
                         });
                         if (selectedIndex.Length > 0)
                         {
@@ -547,10 +547,12 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 }
                 // On postback a field that is both child and parent is wired for autopostback here
                 // in every case, even when it was left disabled above. Its own children can then
-                // still be triggered.
+                // still be triggered. A handler already attached above is removed first, so it
+                // runs once per change.
                 if (isParent)
                 {
                     ddlCFList.AutoPostBack = true;
+                    ddlCFList.SelectedIndexChanged -= new EventHandler(this.ddlSelectedIndexChangedCF);
                     ddlCFList.SelectedIndexChanged += new EventHandler(this.ddlSelectedIndexChangedCF);
                     ddlCFList.Attributes.Add("onchange", string.Concat(new object[]
                     {

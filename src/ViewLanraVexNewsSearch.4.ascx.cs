@@ -119,6 +119,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                         {
                                             if (!selValList.Contains(outVal1))
                                             {
+                                                selValList.Add(outVal1);
                                                 // cblItemValues collects values across every parent
                                                 // and keeps its trailing separator. cblValue is
                                                 // reset for each parent and is trimmed before it is
@@ -234,6 +235,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                     {
                                         if (!selValList.Contains(selId))
                                         {
+                                            selValList.Add(selId);
                                             cblItemValues += item.GetSecond() + AppSettingValues.SplitCharWord;
                                         }
                                     }
@@ -473,10 +475,12 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         }
                     }
                     // A child that is also a parent is wired up on every postback, even when no
-                    // items were added above.
+                    // items were added above. A handler already attached above is removed first,
+                    // so it runs once per change.
                     if (parameterIsParent)
                     {
                         cblAny.AutoPostBack = true;
+                        cblAny.SelectedIndexChanged -= new System.EventHandler(this.cblSelectedIndexChangedCF);
                         cblAny.SelectedIndexChanged += new System.EventHandler(this.cblSelectedIndexChangedCF);
                         cblAny.Attributes.Add("onclick", "LanraVexNews_ShowSelectededVisualHelperEFS(" + ModuleId + "," + customFieldInfo.CustomFieldID + ")");
                         isFieldReset = true; 
@@ -493,7 +497,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         {
                             ListItem li = new ListItem()
                             {
-                                Text = AppSettingValues.CBListItemPrefix + item.Text + AppSettingValues.CBListSuffix,
+                                Text = AppSettingValues.CBListItemPrefix + item.Text + AppSettingValues.CBListItemSuffix,
                                 Value = item.FieldElementID.ToString()
                             };
                             li.Attributes.Add(AppSettingValues.AttrCFColorInfo, AppSettingValues.AttributeValueForcBlFromAnotherSource);

@@ -95,6 +95,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                         // they never reach the option lookup.
                                         if (int.TryParse(existParent.GetSecond(), out parentId) && !keyValues.Contains(parentId))
                                         {
+                                            keyValues.Add(parentId);
                                             allKeyValues = allKeyValues + existParent.GetSecond() +
                                         StringTable.LocalizedStringTable.GetString(146);
                                             keyValue = keyValue + existParent.GetSecond() +
@@ -198,6 +199,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                 {
                                     if (int.TryParse(existParent.GetSecond(), out parentId) && !keyValues.Contains(parentId))
                                     {
+                                        keyValues.Add(parentId);
                                         keyValue = keyValue + existParent.GetSecond() +
                                     StringTable.LocalizedStringTable.GetString(146);
                                     }
@@ -417,12 +419,12 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     }
                 }
                 // This runs for every child posted back, with or without items, so a parent child
-                // always keeps its auto-postback. When the branch above also matched, the handler
-                // is attached twice, and the event then runs cblSelectedIndexChangedCF twice per
-                // change.
+                // always keeps its auto-postback. A handler already attached by the branch above
+                // is removed first, so cblSelectedIndexChangedCF runs once per change.
                 if (customFieldInfo.IsParent)
                 {
                     listBox.AutoPostBack = true;
+                    listBox.SelectedIndexChanged -= new EventHandler(cblSelectedIndexChangedCF);
                     listBox.SelectedIndexChanged += new EventHandler(cblSelectedIndexChangedCF);
                     listBox.Attributes.Add(StringTable.LocalizedStringTable.GetString(974),
                             StringTable.LocalizedStringTable.GetString(1152) + ModuleId +

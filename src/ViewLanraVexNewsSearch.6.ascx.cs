@@ -61,8 +61,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     }                
                 }
                 // In edit mode the saved search term overrides the defaults. Setting Selected on a
-                // ListItem does not clear other items, so the list can end up with both the
-                // default and the saved item marked.
+                // ListItem does not clear other items, so the default is cleared first and only
+                // the saved item stays marked.
                 if (edit == true)
                 {
                     var field = Fields
@@ -74,6 +74,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         {
                             if (li.Value == field.GetSecond())
                             {
+                                rblElements.ClearSelection();
                                 li.Selected = true;
                             }
                         }

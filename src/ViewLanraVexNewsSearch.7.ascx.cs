@@ -52,7 +52,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
             string query = "&Letter=" + PageIndex + (string.IsNullOrEmpty(selectedLetter) ? "" : "&" + selectedLetter) + "&mid=" + ModuleId + (string.IsNullOrEmpty(ExtraQuery) ? "" : ExtraQuery) + (string.IsNullOrEmpty(selectedLetter) ? "" : "&" + selectedLetter) + "&page=" + System.Web.HttpUtility.UrlEncode(value);
             if (_UseFriendlyUrls)
             {
-                return DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(TabId, PortalId, false), "ctl/Search/mid/" + TabId + query);
+                return DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(TabId, PortalId, false), "ctl/Search/mid/" + ModuleId + query);
             }
             // The leading "&" makes the first split entry empty, and RemoveEmptyEntries drops it,
             // so each remaining "key=value" pair becomes one extra parameter.

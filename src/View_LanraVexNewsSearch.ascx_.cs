@@ -7,6 +7,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
     using System.Data;
     using System.Linq;
     using System.Text;
+    using System.Text.RegularExpressions;
     using System.Web;
     using System.Web.Security;
     using System.Web.UI;
@@ -65,9 +66,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 if (this.GetSearchSettings2().SearchType == SearchType.Filter)
                 {
                     var html = new StringBuilder();
-                    // Exits only when both setting objects are null; if just newsPortalSettings is
-                    // null, the DaylightSavingTime read below will throw.
-                    if (this.newsPortalSettings == null && this.moduleSettings == null) return;
+                    // Exits when either setting object is null, as both are read below.
+                    if (this.newsPortalSettings == null || this.moduleSettings == null) return;
 
                     var dalOptions = new CustomFields.CustomFieldsDB.CustomFieldsSearchOptions();
                     dalOptions.UserInfo = this.UserInfo;
@@ -595,11 +595,13 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     }
 
                     // Unlike the parent list, the trigger list is appended on every request with a
-                    // control index set, so posted values accumulate across postbacks.
+                    // control index set. An entry posted back for the same child and parent is
+                    // dropped first, so each pair keeps only its latest entry.
                     if (this.controlIndex != 0 && this.customFieldItems.Any())
                     {
                         foreach (var item in this.customFieldItems)
                         {
+                            this.hfCFLastTriggerdByList.Value = Regex.Replace(this.hfCFLastTriggerdByList.Value, "(?<=^|" + Regex.Escape(Strings.GetString(1088)) + ")" + Regex.Escape(this.controlIndex + Strings.GetString(14) + item.GetColumns() + Strings.GetString(21582) + item.GetId() + Strings.GetString(1094)) + ".*?" + Regex.Escape(Strings.GetString(1088)), "");
                             if (item.GetRows() == 20)
                             {
                                 this.hfCFLastTriggerdByList.Value = this.hfCFLastTriggerdByList.Value + this.controlIndex + Strings.GetString(14) + item.GetColumns() + Strings.GetString(21582) + item.GetId() + Strings.GetString(1094) + item.GetSortOrder() + Strings.GetString(1088);
@@ -622,10 +624,9 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         var settingsController = new SettingsController();
                         var currentPortalSettings = settingsController.GetPortalSettings(this.PortalId);
                         var currentModuleSettings = settingsController.GetModuleSettings(currentPortalSettings, this.currentPageNumber);
-                        // Exits only when both settings are null; a missing module settings object
-                        // with portal settings present fails on the WhereToOpenModuleId read
-                        // below.
-                        if (currentPortalSettings == null && currentModuleSettings == null) return;
+                        // Exits when either settings object is null, as the module settings are
+                        // read below.
+                        if (currentPortalSettings == null || currentModuleSettings == null) return;
                         string globalType = Strings.GetString(21594);
                         string searchWay = this.GetSearchSettings2().SearchWay;
                         // An unknown or null search way keeps the default global type.

@@ -310,29 +310,27 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                                     case "Number":
                                         TextBox numberFromTextBox = phCustomFields.FindControl(controlIndex + "tbSearchCFU" + c.CustomFieldID + "_") as TextBox;
                                         TextBox numberToTextBox = phCustomFields.FindControl(controlIndex + "tbSearchCFU2" + c.CustomFieldID + "_") as TextBox;
-                                        // The Number source is read with the date validator and
-                                        // stored as DateTime?, as with the date source.
-                                        DateTime? numberFromValue = null, numberToValue = null;
+                                        // The Number source is read as whole numbers; the bounds
+                                        // take the same keys as the Datetime source.
+                                        int? numberFromValue = null, numberToValue = null;
+                                        int numberValue;
                                         if (numberFromTextBox != null) {
-                                            numberFromValue = DateTimeHelper.GetValidatedValue(numberFromTextBox.Text);
+                                            numberFromValue = int.TryParse(numberFromTextBox.Text, out numberValue) ? numberValue : (int?)null;
                                             numberFromTextBox.Dispose();
                                         }
                                         if (numberToTextBox != null) {
-                                            numberToValue = DateTimeHelper.GetValidatedValue(numberToTextBox.Text);
+                                            numberToValue = int.TryParse(numberToTextBox.Text, out numberValue) ? numberValue : (int?)null;
                                             numberToTextBox.Dispose();
                                         }
                                         if (numberFromValue != null || numberToValue != null) {
                                             if (numberFromValue != null && numberToValue != null) {
-                                                // This branch maps the lower bound to cfuref_ and
-                                                // the upper to cfufref_, the reverse of the
-                                                // Datetime, Float and later sources.
-                                                if (numberFromValue.Value <= numberToValue.Value) query += "&cfuref_" + c.CustomFieldID + "=" + System.Web.HttpUtility.UrlEncode(numberFromValue.Value.ToString()) + "&cfufref_" + c.CustomFieldID + "=" + System.Web.HttpUtility.UrlEncode(numberToValue.Value.ToString()) + "&";
+                                                if (numberFromValue.Value <= numberToValue.Value) query += "&cfufref_" + c.CustomFieldID + "=" + System.Web.HttpUtility.UrlEncode(numberFromValue.Value.ToString()) + "&cfuref_" + c.CustomFieldID + "=" + System.Web.HttpUtility.UrlEncode(numberToValue.Value.ToString()) + "&";
                                             }
                                             else if (numberFromValue != null) {
-                                                query += "&cfuref_" + c.CustomFieldID + "=" + System.Web.HttpUtility.UrlEncode(numberFromValue.Value.ToString()) + "&";
+                                                query += "&cfufref_" + c.CustomFieldID + "=" + System.Web.HttpUtility.UrlEncode(numberFromValue.Value.ToString()) + "&";
                                             }
                                             else {
-                                                query += "&cfufref_" + c.CustomFieldID + "=" + System.Web.HttpUtility.UrlEncode(numberToValue.Value.ToString()) + "&";
+                                                query += "&cfuref_" + c.CustomFieldID + "=" + System.Web.HttpUtility.UrlEncode(numberToValue.Value.ToString()) + "&";
                                             }
                                         }
                                         break;
@@ -341,13 +339,14 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                                         TextBox floatToTextBox = phCustomFields.FindControl(controlIndex + "tbSearchCFU2" + c.CustomFieldID + "_") as TextBox;
                                         // Float, Datasource4 and Datasource5 follow the same
                                         // from/to key layout as the Datetime source.
-                                        DateTime? floatFromValue = null, floatToValue = null;
+                                        decimal? floatFromValue = null, floatToValue = null;
+                                        decimal floatValue;
                                         if (floatFromTextBox != null) {
-                                            floatFromValue = DateTimeHelper.GetValidatedValue(floatFromTextBox.Text);
+                                            floatFromValue = decimal.TryParse(floatFromTextBox.Text, out floatValue) ? floatValue : (decimal?)null;
                                             floatFromTextBox.Dispose();
                                         }
                                         if (floatToTextBox != null) {
-                                            floatToValue = DateTimeHelper.GetValidatedValue(floatToTextBox.Text);
+                                            floatToValue = decimal.TryParse(floatToTextBox.Text, out floatValue) ? floatValue : (decimal?)null;
                                             floatToTextBox.Dispose();
                                         }
                                         if (floatFromValue != null || floatToValue != null) {
@@ -465,9 +464,9 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                     }
                     // Child categories take priority: when they are on, the single-category flag
                     // is never added. ExtraQuery is inserted as is. section is filled from
-                    // selectedLetter here, while the field path uses selectedCategoryId. The
-                    // search text is always URL-encoded.
-                    query = "?value=" + PageIndex + (string.IsNullOrEmpty(selectedLetter) ? "" : "&aid=" + selectedLetter) + "&cf=adv&searchModId=" + ModuleId + (GetSearchSettings2().AutoAddChildCategories ? "&childCat=1" : GetSearchSettings2().ShowAllCategories ? "" : "&searchShowOnlyFrom1Cat=1") + (GetSearchSettings2().DisplayAllAuthors ? "" : "&searchShowOnlyFromUsers=1") + (string.IsNullOrEmpty(ExtraQuery) ? "" : ExtraQuery) + "&searchWay=" + searchWay + (string.IsNullOrEmpty(selectedLetter) ? "" : "&section=" + selectedLetter) + "&v=" + HttpUtility.UrlEncode(searchText);
+                    // selectedCategoryId, as in the field path. The search text is always
+                    // URL-encoded.
+                    query = "?value=" + PageIndex + (string.IsNullOrEmpty(selectedLetter) ? "" : "&aid=" + selectedLetter) + "&cf=adv&searchModId=" + ModuleId + (GetSearchSettings2().AutoAddChildCategories ? "&childCat=1" : GetSearchSettings2().ShowAllCategories ? "" : "&searchShowOnlyFrom1Cat=1") + (GetSearchSettings2().DisplayAllAuthors ? "" : "&searchShowOnlyFromUsers=1") + (string.IsNullOrEmpty(ExtraQuery) ? "" : ExtraQuery) + "&searchWay=" + searchWay + (selectedCategoryId != 0 ? "&section=" + selectedCategoryId : "") + "&v=" + HttpUtility.UrlEncode(searchText);
                 }
             }
             // The friendly-URL provider gets the tab id followed by the query. NavigateURL instead

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -26,6 +27,11 @@ namespace Tests
             // Authors of a group are left out, the others ordered by name.
             Assert.Equal(new[] { new[] { "-- any --", "0" }, new[] { "Ada Admin", "2" }, new[] { "Eddie Editor", "3" } }, page.Options("module3_1ddAuthor116_"));
             Assert.Contains(new[] { "Norway", "NO" }, page.Options("module3_1ddSearchCFCY119_"));
+
+            // A choice in the query replaces the default one of the radio list.
+            string format = Site.For("").Get("tabid=3&cff_125=1251").Element("module3_1_125_radioButtonList");
+            Assert.Single(Regex.Matches(format, "checked="));
+            Assert.Contains("value=\"1251\" checked", format);
         }
 
         [Fact]
@@ -50,6 +56,14 @@ namespace Tests
             Assert.Equal("/Default.aspx?tabid=3&?value=0&cf=adv&searchModId=3&searchSortBy=NewsArticleID&cf_101_=red+%26+blue&cfg_103=2&cfl_103=5"
                 + "&cede_104=1.5&cfdf_111=" + System.Web.HttpUtility.UrlEncode(new System.DateTime(2026, 1, 1).ToString())
                 + "&cfc_112=1&cff_113=0&cff_114=1142&cff_115_1152=1152&cff_116=3&cf_119_=NO&ored=1", result.Location);
+
+            // User properties read as numbers: the lower bound goes to cfufref_, the upper to cfuref_.
+            site.AddModule(50, "SearchType", "2");
+            site.Sql("INSERT INTO CustomFields (CustomFieldID, ModuleID, ControlTypeID, Options) VALUES"
+                + " (501, 50, 18, '<options><datasource>Number</datasource></options>'), (502, 50, 18, '<options><datasource>Float</datasource></options>')");
+            result = site.PostBack(site.Get("tabid=50"), "module50$btnSearchCF50",
+                "module50$1tbSearchCFU501_", "3", "module50$1tbSearchCFU2501_", "12", "module50$1tbSearchCFU502_", "1.5");
+            Assert.Equal("/Default.aspx?tabid=50&?value=0&cf=adv&searchModId=50&searchSortBy=NewsArticleID&cfufref_501=3&cfuref_501=12&cfufref_502=1.5", result.Location);
         }
 
         [Fact]

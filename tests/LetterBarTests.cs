@@ -98,6 +98,10 @@ namespace Tests
             try
             {
                 Assert.Contains("'/Letters/ctl/Search/mid/2&amp;Letter=0&amp;mid=2&amp;page=A'", Link(site.Get("tabid=2"), 2, "A"));
+                // A module whose id is not its tab's.
+                site.AddModule(51, "SearchType, SettingsJson", "1, '{}'");
+                site.Sql("UPDATE Modules SET TabID = 2 WHERE ModuleID = 51");
+                Assert.Contains("'/Letters/ctl/Search/mid/51&amp;Letter=0&amp;mid=51&amp;page=A'", Link(site.Get("tabid=2"), 51, "A"));
             }
             finally
             {

@@ -28,6 +28,11 @@ namespace Tests
 
             result = site.PostBack(site.Get("tabid=11"), "module11$btnSearch", "module11$tbSearchText", "x");
             Assert.Equal("/Default.aspx?tabid=11&?value=0&cf=adv&searchModId=11&childCat=1{2814}&searchWay=ValueContains&v=x", result.Location);
+
+            // A social instance carries its group as aid, and no category as section.
+            site.AddModule(52, "SearchType, IsSocialInstance", "0, 1");
+            result = site.PostBack(site.Get("tabid=52&groupid=5"), "module52$btnSearch", "module52$tbSearchText", "x");
+            Assert.Equal("/Default.aspx?tabid=52&?value=0&aid=groupid=5&cf=adv&searchModId=52{2814}&searchWay=ValueContains&v=x", result.Location);
         }
 
         [Fact]
