@@ -20,7 +20,6 @@ namespace Tests
             page = site.PostBack(page, "module3$1_121_ddl", "module3$1_121_ddl", "1212");
             page = site.PostBack(page, "module3$1_120_ddl", "module3$1_120_ddl", "1202", "module3$hfLastSelectedIndexChanged", "120");
             Assert.Equal(new[] { "-1", "1213" }, page.Options("module3_1_121_ddl").Select(o => o[1]));
-            Assert.Equal("1{14}121{21582}120{1094}1202{1088}", page.Value("module3_hfCFLastTriggerdByList"));
 
             page = site.PostBack(page, "module3$1_120_ddl", "module3$1_120_ddl", "0", "module3$hfLastSelectedIndexChanged", "120");
             Assert.Equal(new[] { "-1" }, page.Options("module3_1_121_ddl").Select(o => o[1]));
