@@ -601,14 +601,15 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     {
                         foreach (var item in this.customFieldItems)
                         {
-                            this.hfCFLastTriggerdByList.Value = Regex.Replace(this.hfCFLastTriggerdByList.Value, "(?<=^|" + Regex.Escape(Strings.GetString(1088)) + ")" + Regex.Escape(this.controlIndex + Strings.GetString(14) + item.GetColumns() + Strings.GetString(21582) + item.GetId() + Strings.GetString(1094)) + ".*?" + Regex.Escape(Strings.GetString(1088)), "");
+                            string entryStart = this.controlIndex + Strings.GetString(14) + item.GetColumns() + Strings.GetString(21582) + item.GetId() + Strings.GetString(1094);
+                            this.hfCFLastTriggerdByList.Value = Regex.Replace(this.hfCFLastTriggerdByList.Value, "(?<=^|" + Regex.Escape(Strings.GetString(1088)) + ")" + Regex.Escape(entryStart) + ".*?" + Regex.Escape(Strings.GetString(1088)), "");
                             if (item.GetRows() == 20)
                             {
-                                this.hfCFLastTriggerdByList.Value = this.hfCFLastTriggerdByList.Value + this.controlIndex + Strings.GetString(14) + item.GetColumns() + Strings.GetString(21582) + item.GetId() + Strings.GetString(1094) + item.GetSortOrder() + Strings.GetString(1088);
+                                this.hfCFLastTriggerdByList.Value = this.hfCFLastTriggerdByList.Value + entryStart + item.GetSortOrder() + Strings.GetString(1088);
                             }
                             else if (item.GetRows() == 23)
                             {
-                                this.hfCFLastTriggerdByList.Value = this.hfCFLastTriggerdByList.Value + this.controlIndex + Strings.GetString(14) + item.GetColumns() + Strings.GetString(21582) + item.GetId() + Strings.GetString(1094) + item.GetTitle() + Strings.GetString(1088);
+                                this.hfCFLastTriggerdByList.Value = this.hfCFLastTriggerdByList.Value + entryStart + item.GetTitle() + Strings.GetString(1088);
                             }
                         }
                     }
