@@ -20,7 +20,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
         private static System.Func<System.Reflection.MethodInfo, bool> methodFilter;
 
         /// <summary>
-        /// Builds the custom-field search of the results module (currentPageNumber): one input
+        /// Builds the custom-field search of the results module (resultsModuleId): one input
         /// per field in phCustomFields, the AND/OR choice, the search button and the reset link.
         /// Earlier choices come back in the results query as "cff_&lt;field&gt;=&lt;value&gt;"
         /// or "cff_&lt;field&gt;_&lt;value&gt;=&lt;value&gt;" (btnSearch_Click) and are handed to
@@ -30,8 +30,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
         {
             pnlAdvancedSearch.Visible = true;
             controlIndex = 1;
-            WriteSettings(new ControlLocator(phCustomFields));
-            allCFs = CustomFieldsDB.GetCustomFields(currentPageNumber);
+            SetControlLocator(new ControlLocator(phCustomFields));
+            allCFs = CustomFieldsDB.GetCustomFields(resultsModuleId);
 
             List<FieldValuePair> fieldValues = new List<FieldValuePair>();
             List<LanraVexNewsSelectedCustomFields> selectedValues = new List<LanraVexNewsSelectedCustomFields>();

@@ -539,7 +539,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 lbl.ToolTip = customFieldInfo.LabelHelp;
                 // The label is registered with the locator together with the list it describes and
                 // its display text, instead of having its text set directly.
-                GetCurrentSettings().AddUpdate(lbl.ID, cblAny.ID, cblAny, AppSettingValues.CBListItemPrefix + customFieldInfo.LabelValue + AppSettingValues.CBListSuffix);
+                GetControlLocator().AddUpdate(lbl.ID, cblAny.ID, cblAny, AppSettingValues.CBListItemPrefix + customFieldInfo.LabelValue + AppSettingValues.CBListSuffix);
                 divBlockOne.Controls.Add(new LiteralControl("<span>"));
                 divBlockOne.Controls.Add(lbl);
                 divBlockOne.Controls.Add(new LiteralControl(AppSettingValues.CBListSuffix));

@@ -49,14 +49,14 @@ namespace EvriRen.Modules.LanraVexNews.Search
         {
             // The value is URL-encoded so that a character like "&" stays inside the page
             // parameter when the query is split later; "A&B" becomes "A%26B".
-            string query = "&Letter=" + PageIndex + (string.IsNullOrEmpty(selectedLetter) ? "" : "&" + selectedLetter) + "&mid=" + ModuleId + (string.IsNullOrEmpty(ExtraQuery) ? "" : ExtraQuery) + (string.IsNullOrEmpty(selectedLetter) ? "" : "&" + selectedLetter) + "&page=" + System.Web.HttpUtility.UrlEncode(value);
+            string query = "&Letter=" + displayResultsModuleId + (string.IsNullOrEmpty(socialQueryString) ? "" : "&" + socialQueryString) + "&mid=" + ModuleId + (string.IsNullOrEmpty(ExtraQuery) ? "" : ExtraQuery) + (string.IsNullOrEmpty(socialQueryString) ? "" : "&" + socialQueryString) + "&page=" + System.Web.HttpUtility.UrlEncode(value);
             if (_UseFriendlyUrls)
             {
-                return DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(TabId, PortalId, false), "ctl/Search/mid/" + ModuleId + query);
+                return DotNetNuke.Services.Url.FriendlyUrl.FriendlyUrlProvider.Instance().FriendlyUrl(new DotNetNuke.Entities.Tabs.TabController().GetTab(resultsTabId, PortalId, false), "ctl/Search/mid/" + ModuleId + query);
             }
             // The leading "&" makes the first split entry empty, and RemoveEmptyEntries drops it,
             // so each remaining "key=value" pair becomes one extra parameter.
-            return DotNetNuke.Common.Globals.NavigateURL(TabId, "", query.Split("&".ToCharArray(), StringSplitOptions.RemoveEmptyEntries));
+            return DotNetNuke.Common.Globals.NavigateURL(resultsTabId, "", query.Split("&".ToCharArray(), StringSplitOptions.RemoveEmptyEntries));
         }
 
 

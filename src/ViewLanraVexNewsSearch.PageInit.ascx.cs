@@ -99,7 +99,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
                 // The label is registered against the radio list so the locator can tie it to that
                 // control.
-                GetCurrentSettings().AddUpdate(lblLabel.ID, rblElements.ID, rblElements, StringTable.LocalizedStringTable.GetString(152)
+                GetControlLocator().AddUpdate(lblLabel.ID, rblElements.ID, rblElements, StringTable.LocalizedStringTable.GetString(152)
                     + customFieldInfo.LabelValue + StringTable.LocalizedStringTable.GetString(168));
                 phCustomFields.Controls.Add(new LiteralControl(StringTable.LocalizedStringTable.GetString(2044)));
                 phCustomFields.Controls.Add(lblLabel);
@@ -181,10 +181,10 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     }
                     if (GetSearchSettings2().IsSocialInstance)
                     {
-                        selectedLetter = CommonView.GetSocialQueryString(Request, out pageEndIndex, out pageStartIndex);
+                        socialQueryString = CommonView.GetSocialQueryString(Request, out socialUserId, out socialGroupId);
                         // A social instance with no social query string still renders, but it is
                         // marked as having no social query.
-                        if (string.IsNullOrEmpty(selectedLetter))
+                        if (string.IsNullOrEmpty(socialQueryString))
                         {
                             hasSocialQuery = false;
                         }
@@ -194,8 +194,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         try
                         {
                             // Imported settings are shown only as a warning to administrators and
-                            // superusers. For them, parsing DisplayResults is skipped, so TabId
-                            // and currentPageNumber keep their earlier values.
+                            // superusers. For them, parsing DisplayResults is skipped, so
+                            // resultsTabId and resultsModuleId keep their earlier values.
                             if (GetSearchSettings2().Imported
                                 && (UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || UserInfo.IsSuperUser))
                             {
@@ -209,23 +209,23 @@ namespace EvriRen.Modules.LanraVexNews.Search
                             {
                                 // Both values start from this page and module. int.TryParse writes
                                 // 0 to its out argument when it fails, so after a failed parse
-                                // TabId and currentPageNumber are 0, not these defaults. Later
-                                // code that reads currentPageNumber, such as the settings lookup
-                                // for Filter and Advanced searches, then gets 0.
-                                TabId = base.TabId;
-                                currentPageNumber = ModuleId;
+                                // resultsTabId and resultsModuleId are 0, not these defaults.
+                                // Later code that reads resultsModuleId, such as the settings
+                                // lookup for Filter and Advanced searches, then gets 0.
+                                resultsTabId = base.TabId;
+                                resultsModuleId = ModuleId;
                                 string displayResults = GetSearchSettings2().DisplayResults;
                                 // DisplayResults is read as two integers split at the first
-                                // separator: the text before it becomes TabId and the text after
-                                // it becomes currentPageNumber. If the separator is missing,
+                                // separator: the text before it becomes resultsTabId and the text
+                                // after it becomes resultsModuleId. If the separator is missing,
                                 // IndexOf returns -1 and Substring throws, so the outer catch
                                 // shows the settings warning to administrators and logs the error.
-                                if (int.TryParse(displayResults.Substring(0, displayResults.IndexOf(StringTable.LocalizedStringTable.GetString(2528))), out TabId)
-                                    && int.TryParse(displayResults.Substring(displayResults.IndexOf(StringTable.LocalizedStringTable.GetString(2528)) + 1), out currentPageNumber))
+                                if (int.TryParse(displayResults.Substring(0, displayResults.IndexOf(StringTable.LocalizedStringTable.GetString(2528))), out resultsTabId)
+                                    && int.TryParse(displayResults.Substring(displayResults.IndexOf(StringTable.LocalizedStringTable.GetString(2528)) + 1), out resultsModuleId))
                                 {
                                     if (UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || UserInfo.IsSuperUser)
                                     {
-                                        if (!_IsModuleValid(currentPageNumber, TabId, StringTable.LocalizedStringTable.GetString(2534)))
+                                        if (!_IsModuleValid(resultsModuleId, resultsTabId, StringTable.LocalizedStringTable.GetString(2534)))
                                         {
                                             isAdvancedMode = true;
                                             litSettingsInfo.Visible = true;
@@ -234,11 +234,11 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                                 + StringTable.LocalizedStringTable.GetString(2512);
                                         }
                                     }
-                                    // PageIndex is set whenever both numbers parse, even when the
-                                    // module check fails for an administrator. Other users never
-                                    // get that check, so a link to a module that does not exist
-                                    // still gets a page index.
-                                    PageIndex = currentPageNumber;
+                                    // displayResultsModuleId is set whenever both numbers parse,
+                                    // even when the module check fails for an administrator. Other
+                                    // users never get that check, so a link to a module that does
+                                    // not exist still carries its id.
+                                    displayResultsModuleId = resultsModuleId;
                                 }
                                 else if (UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || UserInfo.IsSuperUser)
                                 {
@@ -265,12 +265,12 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
                         // Portal settings, module settings and permissions are loaded only for
                         // Filter and Advanced searches. They are looked up for the results module
-                        // in currentPageNumber, not for this module.
+                        // in resultsModuleId, not for this module.
                         if (GetSearchSettings2().SearchType == SearchType.Filter || GetSearchSettings2().SearchType == SearchType.Advanced)
                         {
                             SettingsController settingsController = new SettingsController();
                             newsPortalSettings = settingsController.GetPortalSettings(PortalId);
-                            moduleSettings = settingsController.GetModuleSettings(newsPortalSettings, currentPageNumber);
+                            moduleSettings = settingsController.GetModuleSettings(newsPortalSettings, resultsModuleId);
                             modulePermissions = new PermissionsController().GetPermissions(PortalSettings, UserInfo, moduleSettings);
                         }
                         // The advanced panel starts hidden, and InitAdvancedSearch decides whether

@@ -13,14 +13,14 @@ namespace EvriRen.Modules.LanraVexNews.Search
 {
     public partial class ViewLanraVexNewsSearch : NewsBase, IActionable
     {
-        private ControlLocator GetCurrentSettings()
+        private ControlLocator GetControlLocator()
         {
-            return currentSettings;
+            return controlLocator;
         }
 
-        private void WriteSettings(ControlLocator value)
+        private void SetControlLocator(ControlLocator value)
         {
-            currentSettings = value;
+            controlLocator = value;
         }
 
         #region #### Events ####
@@ -39,7 +39,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 {
                     // Points back to the current tab with no search parameters, clearing any
                     // active search.
-                    _hypLink.NavigateUrl = Globals.NavigateURL(TabId, "", new string[] { "" });
+                    _hypLink.NavigateUrl = Globals.NavigateURL(resultsTabId, "", new string[] { "" });
                 }
             }
 

@@ -94,10 +94,9 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     // Social groups
                     if (this.GetSearchSettings2().IsSocialInstance)
                     {
-                        // In a social instance the query string also yields a selected letter into
-                        // the field; the local selectedLetter declared further down shadows it in
-                        // this method.
-                        this.selectedLetter = CommonView.GetSocialQueryString(Request, out userID, out groupID);
+                        // In a social instance the query string also yields the social query
+                        // string into its field.
+                        this.socialQueryString = CommonView.GetSocialQueryString(Request, out userID, out groupID);
                     }
 
                     if (userID > 0)
@@ -202,8 +201,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     #region include js
                     // The control locator renders only when present, before the filter controls
                     // receive their attributes and scripts.
-                    if (this.GetCurrentSettings() != null)
-                        this.GetCurrentSettings().Render();
+                    if (this.GetControlLocator() != null)
+                        this.GetControlLocator().Render();
 
                     // Each checkbox in a matching list starts with choosedValue "0", which gives
                     // the client script a defined starting state.
@@ -316,8 +315,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                     + Strings.GetString(11492) + this.PortalId
                                     + Strings.GetString(11538) + (this.GetSearchSettings2().AutoAddChildCategories ? Strings.GetString(11584) : this.GetSearchSettings2().ShowAllCategories ? "" : Strings.GetString(11558))
                                     + Strings.GetString(11610) + (this.GetSearchSettings2().DisplayAllAuthors ? "" : Strings.GetString(11626))
-                                    + Strings.GetString(11648) + this.currentPageNumber
-                                    + Strings.GetString(11704) + this.TabId
+                                    + Strings.GetString(11648) + this.resultsModuleId
+                                    + Strings.GetString(11704) + this.resultsTabId
                                     + Strings.GetString(11764) + (String.IsNullOrEmpty(additionalQueryStringParams) ? "" : additionalQueryStringParams)
                                     + Strings.GetString(11782));
                         }
@@ -624,7 +623,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     {
                         var settingsController = new SettingsController();
                         var currentPortalSettings = settingsController.GetPortalSettings(this.PortalId);
-                        var currentModuleSettings = settingsController.GetModuleSettings(currentPortalSettings, this.currentPageNumber);
+                        var currentModuleSettings = settingsController.GetModuleSettings(currentPortalSettings, this.resultsModuleId);
                         // Exits when either settings object is null, as the module settings are
                         // read below.
                         if (currentPortalSettings == null || currentModuleSettings == null) return;
@@ -648,8 +647,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         var htmlDiv = new HtmlGenericControl("div");
                         htmlDiv.Attributes.Add("ednpopulate", "1");
 
-                        int modId = this.currentPageNumber;
-                        int tabIdFromSettings = this.TabId;
+                        int modId = this.resultsModuleId;
+                        int tabIdFromSettings = this.resultsTabId;
 
                         // When linking from the news details view, results open in the configured
                         // module and tab, but only when a target module id is set.

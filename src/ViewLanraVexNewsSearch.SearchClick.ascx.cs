@@ -29,11 +29,11 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             // is set and at least one field exists; otherwise the keyword box is used, even if
             // field controls were rendered.
             if (GetSearchSettings2().SearchType == SearchType.Advanced && pendingItemId != null && allCFs.Count() > 0) {
-                // Base part of every field search: page index, optional aid and section, the "adv"
-                // marker, this module's id and a fixed sort key. Each filter below appends
+                // Base part of every field search: results module id, optional aid and section, the
+                // "adv" marker, this module's id and a fixed sort key. Each filter below appends
                 // "&name=value&", so doubled ampersands are expected; the redirect step drops the
                 // empty segments they produce.
-                query = "?value=" + PageIndex + (string.IsNullOrEmpty(selectedLetter) ? "" : "&aid=" + selectedLetter) + (selectedCategoryId != 0 ? "&section=" + selectedCategoryId : "") + "&cf=adv&searchModId=" + ModuleId + "&searchSortBy=NewsArticleID";
+                query = "?value=" + displayResultsModuleId + (string.IsNullOrEmpty(socialQueryString) ? "" : "&aid=" + socialQueryString) + (selectedCategoryId != 0 ? "&section=" + selectedCategoryId : "") + "&cf=adv&searchModId=" + ModuleId + "&searchSortBy=NewsArticleID";
                 foreach (CustomFieldInfo c in allCFs) {
                     switch ((CFControlType)c.ControlTypeID) {
                         case (CFControlType.Text):
@@ -466,15 +466,15 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                     // is never added. ExtraQuery is inserted as is. section is filled from
                     // selectedCategoryId, as in the field path. The search text is always
                     // URL-encoded.
-                    query = "?value=" + PageIndex + (string.IsNullOrEmpty(selectedLetter) ? "" : "&aid=" + selectedLetter) + "&cf=adv&searchModId=" + ModuleId + (GetSearchSettings2().AutoAddChildCategories ? "&childCat=1" : GetSearchSettings2().ShowAllCategories ? "" : "&searchShowOnlyFrom1Cat=1") + (GetSearchSettings2().DisplayAllAuthors ? "" : "&searchShowOnlyFromUsers=1") + (string.IsNullOrEmpty(ExtraQuery) ? "" : ExtraQuery) + "&searchWay=" + searchWay + (selectedCategoryId != 0 ? "&section=" + selectedCategoryId : "") + "&v=" + HttpUtility.UrlEncode(searchText);
+                    query = "?value=" + displayResultsModuleId + (string.IsNullOrEmpty(socialQueryString) ? "" : "&aid=" + socialQueryString) + "&cf=adv&searchModId=" + ModuleId + (GetSearchSettings2().AutoAddChildCategories ? "&childCat=1" : GetSearchSettings2().ShowAllCategories ? "" : "&searchShowOnlyFrom1Cat=1") + (GetSearchSettings2().DisplayAllAuthors ? "" : "&searchShowOnlyFromUsers=1") + (string.IsNullOrEmpty(ExtraQuery) ? "" : ExtraQuery) + "&searchWay=" + searchWay + (selectedCategoryId != 0 ? "&section=" + selectedCategoryId : "") + "&v=" + HttpUtility.UrlEncode(searchText);
                 }
             }
             // The friendly-URL provider gets the tab id followed by the query. NavigateURL instead
             // takes the query split on "&" into name=value parameters with empty segments removed,
             // so the doubled ampersands from the builders above have no effect there.
-            if (_UseFriendlyUrls) Redirect(FriendlyUrlProvider.Instance().FriendlyUrl(new TabController().GetTab(TabId, PortalId, false), "" + TabId.ToString() + query));
+            if (_UseFriendlyUrls) Redirect(FriendlyUrlProvider.Instance().FriendlyUrl(new TabController().GetTab(resultsTabId, PortalId, false), "" + resultsTabId.ToString() + query));
             else
-                Redirect(Globals.NavigateURL(TabId, "", query.Split("&".ToCharArray(), StringSplitOptions.RemoveEmptyEntries)));
+                Redirect(Globals.NavigateURL(resultsTabId, "", query.Split("&".ToCharArray(), StringSplitOptions.RemoveEmptyEntries)));
         }
 
     }

@@ -83,7 +83,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             this.cultureCode = string.Empty;
             this.hasSocialQuery = true;
             this.isSearchExecuted = true;
-            this.selectedLetter = string.Empty;
+            this.socialQueryString = string.Empty;
             this.pendingItemId = 0;
             this.MainDivClass = string.Empty;
             // Every list starts empty rather than null, so later code can add to them or enumerate

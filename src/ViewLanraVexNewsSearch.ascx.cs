@@ -43,17 +43,17 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         private string ExtraQuery;
         private string cultureCode;
         private bool isAdvancedMode;
-        private int pageStartIndex;
-        private int pageEndIndex;
+        private int socialGroupId;
+        private int socialUserId;
         private bool hasSocialQuery;
         private bool isSearchExecuted;
         private bool isCategoryFilterEnabled;
-        private string selectedLetter;
+        private string socialQueryString;
         private bool isSortAscending;
         private List<CustomFieldInfo> allCFs = new List<CustomFieldInfo>();
-        private int PageIndex;
-        private new int TabId;
-        private int currentPageNumber;
+        private int displayResultsModuleId;
+        private int resultsTabId;
+        private int resultsModuleId;
         private int pageSize;
         private int totalItemCount;
         private ResourceManager resourceManager = new ResourceManager();
@@ -71,7 +71,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         private List<CustomFieldFilter> customFields;
         private List<CategoryItem> categoryItems;
         private int selectedCategoryId;
-        private ControlLocator currentSettings;
+        private ControlLocator controlLocator;
 
         #region search params
 
