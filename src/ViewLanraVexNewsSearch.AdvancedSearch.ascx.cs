@@ -72,7 +72,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 }
             }
 
-            if (GetSearchSettings2().ShowCFUseORBetweenElements)
+            if (GetSearchSettings().ShowCFUseORBetweenElements)
             {
                 RadioButtonList andOrList = new RadioButtonList { ID = "rbCFLRarop" + ModuleId, RepeatDirection = RepeatDirection.Horizontal, RepeatLayout = RepeatLayout.Flow };
                 andOrList.Items.Add(new ListItem(_("UseAndBetweenElements"), "and"));
@@ -82,7 +82,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
             LinkButton searchButton = new LinkButton { ID = "btnSearchCF" + ModuleId, Text = _("Search"), CssClass = "SearchButton", ValidationGroup = "vgSubmitForm" + ModuleId };
             searchButton.Click += OnSearchRequested;
             phCustomFields.Controls.Add(searchButton);
-            if (GetSearchSettings2().ResetButtonVisible)
+            if (GetSearchSettings().ResetButtonVisible)
             {
                 phCustomFields.Controls.Add(new HyperLink { ID = "btnReset" + ModuleId, Text = _("Reset"), CssClass = "ResetButton" });
             }

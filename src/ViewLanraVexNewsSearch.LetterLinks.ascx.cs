@@ -21,18 +21,18 @@ namespace EvriRen.Modules.LanraVexNews.Search
         {
 
 
-            if (GetSearchSettings2().SettingsJson.SearchByLetter.DisableLetterWithNoContent)
+            if (GetSearchSettings().SettingsJson.SearchByLetter.DisableLetterWithNoContent)
             {
                 // An inactive letter gets no onclick and keeps its count and highlight, so it
                 // still appears in the row but cannot trigger a search.
                 if (count == 0)
                 {
 
-                    return "<span class=\"Normal\" " + (selected ? "style=\"background-color:yellow;\"" : "") + "><a title=\"" + HttpUtility.HtmlAttributeEncode(letter) + "\" style=\"cursor: context-menu;\"><span>" + HttpUtility.HtmlEncode(letter) + "</span>" + (GetSearchSettings2().SettingsJson.SearchByLetter.ShowCountByLetter ? "<sup style=\"font-variant: small-caps\">(" + count + ")</sup>" : "") + "</a></span>&nbsp;";
+                    return "<span class=\"Normal\" " + (selected ? "style=\"background-color:yellow;\"" : "") + "><a title=\"" + HttpUtility.HtmlAttributeEncode(letter) + "\" style=\"cursor: context-menu;\"><span>" + HttpUtility.HtmlEncode(letter) + "</span>" + (GetSearchSettings().SettingsJson.SearchByLetter.ShowCountByLetter ? "<sup style=\"font-variant: small-caps\">(" + count + ")</sup>" : "") + "</a></span>&nbsp;";
                 }
             }
   
-            return "<span class=\"Normal\" " + (selected ? "style=\"background-color:yellow;\"" : "") + "><a onclick=\"display('" + ScriptArgument(letter) + "','" + ScriptArgument(BuildSearchUrl(value)) + "')\"><span>" + HttpUtility.HtmlEncode(letter) + "</span>" + (GetSearchSettings2().SettingsJson.SearchByLetter.ShowCountByLetter ? "<sup style=\"font-variant: small-caps\">(" + count + ")</sup>" : "") + "</a></span>&nbsp;";
+            return "<span class=\"Normal\" " + (selected ? "style=\"background-color:yellow;\"" : "") + "><a onclick=\"display('" + ScriptArgument(letter) + "','" + ScriptArgument(BuildSearchUrl(value)) + "')\"><span>" + HttpUtility.HtmlEncode(letter) + "</span>" + (GetSearchSettings().SettingsJson.SearchByLetter.ShowCountByLetter ? "<sup style=\"font-variant: small-caps\">(" + count + ")</sup>" : "") + "</a></span>&nbsp;";
 
         }
         #endregion

@@ -130,16 +130,16 @@ namespace EvriRen.Modules.LanraVexNews.Search
         {
             resourceManager = new ResourceManager(Page);
             SetSearchSettings(new SearchController().GetSearchSettings(PortalId, ModuleId));
-            if (GetSearchSettings2() != null)
+            if (GetSearchSettings() != null)
             {
                 // Editors always see the module, whatever its visibility setting, so they can
                 // still configure it. Hiding only applies to viewers who cannot edit.
-                if (!IsEditable && GetSearchSettings2().Visibility != Visibility.Always)
+                if (!IsEditable && GetSearchSettings().Visibility != Visibility.Always)
                 {
                     // DetailsOnly keeps the module only when the query string holds an article id
                     // that parses as an integer. If the id is missing or not numeric, the module
                     // is hidden.
-                    if (GetSearchSettings2().Visibility == Visibility.DetailsOnly)
+                    if (GetSearchSettings().Visibility == Visibility.DetailsOnly)
                     {
                         int articleId;
                         if (Request.QueryString[StringTable.LocalizedStringTable.GetString(2352)] == null
@@ -154,7 +154,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         // HideOnDetails is the reverse of DetailsOnly: the module is hidden only
                         // when a numeric article id is present. Any other visibility value falls
                         // through here and leaves the module visible.
-                        if (GetSearchSettings2().Visibility == Visibility.HideOnDetails
+                        if (GetSearchSettings().Visibility == Visibility.HideOnDetails
                             && Request.QueryString[StringTable.LocalizedStringTable.GetString(2352)] != null
                             && int.TryParse(Request.QueryString[StringTable.LocalizedStringTable.GetString(2352)], out articleId))
                         {
@@ -179,7 +179,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     {
                         cultureCode = Thread.CurrentThread.CurrentCulture.Name;
                     }
-                    if (GetSearchSettings2().IsSocialInstance)
+                    if (GetSearchSettings().IsSocialInstance)
                     {
                         socialQueryString = CommonView.GetSocialQueryString(Request, out socialUserId, out socialGroupId);
                         // A social instance with no social query string still renders, but it is
@@ -196,7 +196,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                             // Imported settings are shown only as a warning to administrators and
                             // superusers. For them, parsing DisplayResults is skipped, so
                             // resultsTabId and resultsModuleId keep their earlier values.
-                            if (GetSearchSettings2().Imported
+                            if (GetSearchSettings().Imported
                                 && (UserInfo.IsInRole(PortalSettings.AdministratorRoleName) || UserInfo.IsSuperUser))
                             {
                                 isAdvancedMode = true;
@@ -214,7 +214,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                 // lookup for Filter and Advanced searches, then gets 0.
                                 resultsTabId = base.TabId;
                                 resultsModuleId = ModuleId;
-                                string displayResults = GetSearchSettings2().DisplayResults;
+                                string displayResults = GetSearchSettings().DisplayResults;
                                 // DisplayResults is read as two integers split at the first
                                 // separator: the text before it becomes resultsTabId and the text
                                 // after it becomes resultsModuleId. If the separator is missing,
@@ -266,7 +266,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         // Portal settings, module settings and permissions are loaded only for
                         // Filter and Advanced searches. They are looked up for the results module
                         // in resultsModuleId, not for this module.
-                        if (GetSearchSettings2().SearchType == SearchType.Filter || GetSearchSettings2().SearchType == SearchType.Advanced)
+                        if (GetSearchSettings().SearchType == SearchType.Filter || GetSearchSettings().SearchType == SearchType.Advanced)
                         {
                             SettingsController settingsController = new SettingsController();
                             newsPortalSettings = settingsController.GetPortalSettings(PortalId);
@@ -276,30 +276,30 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         // The advanced panel starts hidden, and InitAdvancedSearch decides whether
                         // to show it.
                         pnlAdvancedSearch.Visible = false;
-                        if (GetSearchSettings2().SearchType == SearchType.Advanced)
+                        if (GetSearchSettings().SearchType == SearchType.Advanced)
                         {
                             InitAdvancedSearch();
                         }
-                        else if (GetSearchSettings2().SearchType == SearchType.Simple)
+                        else if (GetSearchSettings().SearchType == SearchType.Simple)
                         {
                             // When both articles and events are searched and there is no day
                             // limit, ExtraQuery is not set here and keeps its earlier value.
-                            if (GetSearchSettings2().SearchArticles && GetSearchSettings2().SearchEvents)
+                            if (GetSearchSettings().SearchArticles && GetSearchSettings().SearchEvents)
                             {
-                                if (GetSearchSettings2().SearchEventsLimitByDays.HasValue)
+                                if (GetSearchSettings().SearchEventsLimitByDays.HasValue)
                                 {
-                                    ExtraQuery = StringTable.LocalizedStringTable.GetString(2800) + GetSearchSettings2().SearchEventsLimitByDays;
+                                    ExtraQuery = StringTable.LocalizedStringTable.GetString(2800) + GetSearchSettings().SearchEventsLimitByDays;
                                 }
                             }
-                            else if (GetSearchSettings2().SearchArticles)
+                            else if (GetSearchSettings().SearchArticles)
                             {
                                 ExtraQuery = StringTable.LocalizedStringTable.GetString(2814);
                             }
-                            else if (GetSearchSettings2().SearchEvents)
+                            else if (GetSearchSettings().SearchEvents)
                             {
-                                if (GetSearchSettings2().SearchEventsLimitByDays.HasValue)
+                                if (GetSearchSettings().SearchEventsLimitByDays.HasValue)
                                 {
-                                    ExtraQuery = StringTable.LocalizedStringTable.GetString(2828) + GetSearchSettings2().SearchEventsLimitByDays;
+                                    ExtraQuery = StringTable.LocalizedStringTable.GetString(2828) + GetSearchSettings().SearchEventsLimitByDays;
                                 }
                                 else
                                 {
@@ -307,7 +307,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                 }
                             }
                             pnlSimpleSearch.CssClass = StringTable.LocalizedStringTable.GetString(2866)
-                                + (GetSearchSettings2().SearchButtonPosition == "" ? "" : GetSearchSettings2().SearchButtonPosition);
+                                + (GetSearchSettings().SearchButtonPosition == "" ? "" : GetSearchSettings().SearchButtonPosition);
                             pnlSimpleSearch.Visible = true;
                             // All three controls share one validation group tied to ModuleId. This
                             // keeps two search boxes on the same page from validating each other's

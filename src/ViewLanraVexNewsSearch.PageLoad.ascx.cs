@@ -30,7 +30,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
             // Runs only on the first load, not on postbacks, so the reset link is set once; the
             // search settings are read twice, so a null result short-circuits before
             // ResetButtonVisible is read.
-            if (GetSearchSettings2() != null && isModuleVisible == true && IsPostBack == false && GetSearchSettings2().ResetButtonVisible == true)
+            if (GetSearchSettings() != null && isModuleVisible == true && IsPostBack == false && GetSearchSettings().ResetButtonVisible == true)
             {
                 // The reset link's ID carries the module ID, keeping it distinct when several
                 // search modules share a page.

@@ -38,18 +38,18 @@ namespace EvriRen.Modules.LanraVexNews.Search
         {
             // OnPreRender builds the module's markup and client scripts only when search settings
             // exist and the module is visible; otherwise nothing is rendered or registered.
-            if (this.GetSearchSettings2() != null && this.isModuleVisible)
+            if (this.GetSearchSettings() != null && this.isModuleVisible)
             {
                 // A theme or style failure is logged and rendering continues without the custom
                 // classes, so a broken style file never hides the search box.
                 try
                 {
                     // Apply Theme and Style
-                    this.resourceManager.SetTheme(Strings.GetString(7770) + this.GetSearchSettings2().SearchTemplate + "/style");
+                    this.resourceManager.SetTheme(Strings.GetString(7770) + this.GetSearchSettings().SearchTemplate + "/style");
                     // The style file name must be set before LoadThemeAndStyle, and
                     // GenerateStyleClasses reads what that load produced, so these three calls
                     // keep this order.
-                    this.resourceManager.SetStyleFromFilename(this.GetSearchSettings2().DisplayStyle);
+                    this.resourceManager.SetStyleFromFilename(this.GetSearchSettings().DisplayStyle);
                     this.resourceManager.LoadThemeAndStyle();
                     var styles = this.resourceManager.GenerateStyleClasses();
                     // The extra style classes are appended only when GenerateStyleClasses returned
@@ -63,7 +63,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 // In this mode the module renders a list of letter links with article counts and
                 // returns early, so none of the filter or autocomplete scripts below are
                 // registered.
-                if (this.GetSearchSettings2().SearchType == SearchType.Filter)
+                if (this.GetSearchSettings().SearchType == SearchType.Filter)
                 {
                     var html = new StringBuilder();
                     // Exits when either setting object is null, as both are read below.
@@ -73,7 +73,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     dalOptions.UserInfo = this.UserInfo;
 
                     var filter = new EvriRen.Modules.LanraVexNews.CustomFields.CustomFieldsFilter();
-                    var helper = new EvriRen.Modules.LanraVexNews.Library.Core.SearchController.SearchByLetterHelper(this.PortalSettings, this.GetSearchSettings2());
+                    var helper = new EvriRen.Modules.LanraVexNews.Library.Core.SearchController.SearchByLetterHelper(this.PortalSettings, this.GetSearchSettings());
                     // The partial SQL comes from the helper for the current culture, so letter
                     // grouping follows that culture's alphabet.
                     filter.PartialSql = helper.GetPartialSql(this.cultureCode);
@@ -92,7 +92,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     int groupID = 0, userID = 0;
 
                     // Social groups
-                    if (this.GetSearchSettings2().IsSocialInstance)
+                    if (this.GetSearchSettings().IsSocialInstance)
                     {
                         // In a social instance the query string also yields the social query
                         // string into its field.
@@ -110,18 +110,18 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     {
                         // The cache key is built from portal and culture, so each language keeps
                         // its own letter counts.
-                        searchResults = DataCache.GetCache(this.GetSearchSettings2().ContentCacheKey(this.PortalId, this.cultureCode)) as List<SearchLetter>;
+                        searchResults = DataCache.GetCache(this.GetSearchSettings().ContentCacheKey(this.PortalId, this.cultureCode)) as List<SearchLetter>;
                         if (searchResults == null)
                         {
-                            searchResults = new NewsDataController(this.PortalSettings, this.UserInfo, this.newsPortalSettings.DaylightSavingTime).SearchByLetter(PortalId, this.moduleSettings, this.modulePermissions, this.GetSearchSettings2(), filter, dalOptions);
-                            edsCacheManager.SetCache(this.GetSearchSettings2().ContentCacheKey(PortalId, this.cultureCode), searchResults);
+                            searchResults = new NewsDataController(this.PortalSettings, this.UserInfo, this.newsPortalSettings.DaylightSavingTime).SearchByLetter(PortalId, this.moduleSettings, this.modulePermissions, this.GetSearchSettings(), filter, dalOptions);
+                            edsCacheManager.SetCache(this.GetSearchSettings().ContentCacheKey(PortalId, this.cultureCode), searchResults);
                         }
                     }
 
                     // Reached for logged-in users, and also when the cached lookup and the fresh
                     // query both left the list null.
                     if (searchResults == null)
-                        searchResults = new NewsDataController(this.PortalSettings, this.UserInfo, this.newsPortalSettings.DaylightSavingTime).SearchByLetter(PortalId, this.moduleSettings, this.modulePermissions, this.GetSearchSettings2(), filter, dalOptions);
+                        searchResults = new NewsDataController(this.PortalSettings, this.UserInfo, this.newsPortalSettings.DaylightSavingTime).SearchByLetter(PortalId, this.moduleSettings, this.modulePermissions, this.GetSearchSettings(), filter, dalOptions);
 
                     var listOfLetters = new List<SearchLetter>();
                     var listOfNumbers = new List<SearchLetter>();
@@ -196,7 +196,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 #endregion
 
                 #region DropDownMode
-                if (this.GetSearchSettings2().SearchType == SearchType.Advanced)
+                if (this.GetSearchSettings().SearchType == SearchType.Advanced)
                 {
                     #region include js
                     // The control locator renders only when present, before the filter controls
@@ -284,18 +284,18 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         // With both articles and events searched, an extra parameter is added only
                         // when an event day limit exists. Articles alone or events alone always
                         // add a parameter, with events switching on whether a limit is set.
-                        if (this.GetSearchSettings2().SearchArticles && this.GetSearchSettings2().SearchEvents)
+                        if (this.GetSearchSettings().SearchArticles && this.GetSearchSettings().SearchEvents)
                         {
-                            if (this.GetSearchSettings2().SearchEventsLimitByDays.HasValue)
-                                additionalQueryStringParams = Strings.GetString(10516) + this.GetSearchSettings2().SearchEventsLimitByDays + Strings.GetString(10260);
+                            if (this.GetSearchSettings().SearchEventsLimitByDays.HasValue)
+                                additionalQueryStringParams = Strings.GetString(10516) + this.GetSearchSettings().SearchEventsLimitByDays + Strings.GetString(10260);
                         }
-                        else if (this.GetSearchSettings2().SearchArticles)
+                        else if (this.GetSearchSettings().SearchArticles)
                         {
                             additionalQueryStringParams = Strings.GetString(10536);
                         }
-                        else if (this.GetSearchSettings2().SearchEvents)
+                        else if (this.GetSearchSettings().SearchEvents)
                         {
-                            if (this.GetSearchSettings2().SearchEventsLimitByDays.HasValue) { additionalQueryStringParams = Strings.GetString(10558) + this.GetSearchSettings2().SearchEventsLimitByDays + Strings.GetString(10260); }
+                            if (this.GetSearchSettings().SearchEventsLimitByDays.HasValue) { additionalQueryStringParams = Strings.GetString(10558) + this.GetSearchSettings().SearchEventsLimitByDays + Strings.GetString(10260); }
                             else additionalQueryStringParams = Strings.GetString(10596);
                         }
 
@@ -308,13 +308,13 @@ namespace EvriRen.Modules.LanraVexNews.Search
                             if (SearchableInputCombo != null)
                                 htmlForAutoComplete.Append(Strings.GetString(10006) + SearchableInputCombo.ClientID + Strings.GetString(10734) + this.ControlPath + Strings.GetString(10772)
                                     + (this.resourceManager.ThemePortal == Strings.GetString(11324) ? "" : this.resourceManager.ThemePortal + Strings.GetString(14))
-                                    + this.resourceManager.ThemeName + Strings.GetString(8048) + System.IO.Path.GetFileNameWithoutExtension(this.GetSearchSettings2().DisplayStyle)
+                                    + this.resourceManager.ThemeName + Strings.GetString(8048) + System.IO.Path.GetFileNameWithoutExtension(this.GetSearchSettings().DisplayStyle)
                                     + Strings.GetString(11344) + globalType
                                     + Strings.GetString(11420) + this.ModuleId
                                     + Strings.GetString(11454) + base.TabId
                                     + Strings.GetString(11492) + this.PortalId
-                                    + Strings.GetString(11538) + (this.GetSearchSettings2().AutoAddChildCategories ? Strings.GetString(11584) : this.GetSearchSettings2().ShowAllCategories ? "" : Strings.GetString(11558))
-                                    + Strings.GetString(11610) + (this.GetSearchSettings2().DisplayAllAuthors ? "" : Strings.GetString(11626))
+                                    + Strings.GetString(11538) + (this.GetSearchSettings().AutoAddChildCategories ? Strings.GetString(11584) : this.GetSearchSettings().ShowAllCategories ? "" : Strings.GetString(11558))
+                                    + Strings.GetString(11610) + (this.GetSearchSettings().DisplayAllAuthors ? "" : Strings.GetString(11626))
                                     + Strings.GetString(11648) + this.resultsModuleId
                                     + Strings.GetString(11704) + this.resultsTabId
                                     + Strings.GetString(11764) + (String.IsNullOrEmpty(additionalQueryStringParams) ? "" : additionalQueryStringParams)
@@ -617,9 +617,9 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 #endregion
 
                 #region AutocompleteMode
-                else if (this.GetSearchSettings2().SearchType == SearchType.Simple)
+                else if (this.GetSearchSettings().SearchType == SearchType.Simple)
                 {
-                    if (this.GetSearchSettings2().AutoComplete)
+                    if (this.GetSearchSettings().AutoComplete)
                     {
                         var settingsController = new SettingsController();
                         var currentPortalSettings = settingsController.GetPortalSettings(this.PortalId);
@@ -628,7 +628,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                         // read below.
                         if (currentPortalSettings == null || currentModuleSettings == null) return;
                         string globalType = Strings.GetString(21594);
-                        string searchWay = this.GetSearchSettings2().SearchWay;
+                        string searchWay = this.GetSearchSettings().SearchWay;
                         // An unknown or null search way keeps the default global type.
                         if (searchWay != null)
                         {
@@ -652,7 +652,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
                         // When linking from the news details view, results open in the configured
                         // module and tab, but only when a target module id is set.
-                        if (this.GetSearchSettings2().AutocompleteLinkFromNewsDetails && currentModuleSettings.WhereToOpenModuleId != 0)
+                        if (this.GetSearchSettings().AutocompleteLinkFromNewsDetails && currentModuleSettings.WhereToOpenModuleId != 0)
                         {
                             modId = currentModuleSettings.WhereToOpenModuleId;
                             tabIdFromSettings = currentModuleSettings.WhereToOpenTabId;
@@ -660,32 +660,32 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
                         // Additional Query string params
                         string additionalQueryStringParams = null;
-                        if (this.GetSearchSettings2().SearchArticles && this.GetSearchSettings2().SearchEvents)
+                        if (this.GetSearchSettings().SearchArticles && this.GetSearchSettings().SearchEvents)
                         {
-                            if (this.GetSearchSettings2().SearchEventsLimitByDays.HasValue)
+                            if (this.GetSearchSettings().SearchEventsLimitByDays.HasValue)
                             {
-                                additionalQueryStringParams = Strings.GetString(10516) + this.GetSearchSettings2().SearchEventsLimitByDays + Strings.GetString(10260);
+                                additionalQueryStringParams = Strings.GetString(10516) + this.GetSearchSettings().SearchEventsLimitByDays + Strings.GetString(10260);
                             }
                         }
-                        else if (this.GetSearchSettings2().SearchArticles)
+                        else if (this.GetSearchSettings().SearchArticles)
                         {
                             additionalQueryStringParams = Strings.GetString(10536);
                         }
-                        else if (this.GetSearchSettings2().SearchEvents)
+                        else if (this.GetSearchSettings().SearchEvents)
                         {
-                            if (this.GetSearchSettings2().SearchEventsLimitByDays.HasValue) { additionalQueryStringParams = Strings.GetString(10558) + this.GetSearchSettings2().SearchEventsLimitByDays + Strings.GetString(10260); }
+                            if (this.GetSearchSettings().SearchEventsLimitByDays.HasValue) { additionalQueryStringParams = Strings.GetString(10558) + this.GetSearchSettings().SearchEventsLimitByDays + Strings.GetString(10260); }
                             else additionalQueryStringParams = Strings.GetString(10596);
                         }
 
                         html.Append(Strings.GetString(21658) + this.tbSearchText.ClientID + Strings.GetString(10734) + this.ControlPath + Strings.GetString(10772)
                             + (this.resourceManager.ThemePortal == Strings.GetString(11324) ? "" : this.resourceManager.ThemePortal + Strings.GetString(14))
-                            + this.resourceManager.ThemeName + Strings.GetString(8048) + Path.GetFileNameWithoutExtension(this.GetSearchSettings2().DisplayStyle)
+                            + this.resourceManager.ThemeName + Strings.GetString(8048) + Path.GetFileNameWithoutExtension(this.GetSearchSettings().DisplayStyle)
                             + Strings.GetString(11344) + globalType
                             + Strings.GetString(11420) + this.ModuleId
                             + Strings.GetString(11454) + base.TabId
                             + Strings.GetString(11492) + this.PortalId
-                            + Strings.GetString(11538) + (this.GetSearchSettings2().AutoAddChildCategories ? Strings.GetString(11584) : this.GetSearchSettings2().ShowAllCategories ? "" : Strings.GetString(11558))
-                            + Strings.GetString(11610) + (this.GetSearchSettings2().DisplayAllAuthors ? "" : Strings.GetString(11626))
+                            + Strings.GetString(11538) + (this.GetSearchSettings().AutoAddChildCategories ? Strings.GetString(11584) : this.GetSearchSettings().ShowAllCategories ? "" : Strings.GetString(11558))
+                            + Strings.GetString(11610) + (this.GetSearchSettings().DisplayAllAuthors ? "" : Strings.GetString(11626))
                             + Strings.GetString(11648) + modId
                             + Strings.GetString(11704) + tabIdFromSettings
                             + Strings.GetString(11764) + (String.IsNullOrEmpty(additionalQueryStringParams) ? "" : additionalQueryStringParams)
@@ -696,7 +696,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
                     // The box is prefilled only when the URL's module id is an integer equal to
                     // this module, so several search modules on one page keep their own text.
-                    if (this.GetSearchSettings2().SearchType == SearchType.Simple
+                    if (this.GetSearchSettings().SearchType == SearchType.Simple
                             && this.Request.QueryString[Strings.GetString(2896)] != null
                             && this.Request.QueryString[Strings.GetString(8270)] != null)
                     {

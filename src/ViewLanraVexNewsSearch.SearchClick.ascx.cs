@@ -28,7 +28,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             // The field-filter path runs only when the search type is field search, pendingItemId
             // is set and at least one field exists; otherwise the keyword box is used, even if
             // field controls were rendered.
-            if (GetSearchSettings2().SearchType == SearchType.Advanced && pendingItemId != null && allCFs.Count() > 0) {
+            if (GetSearchSettings().SearchType == SearchType.Advanced && pendingItemId != null && allCFs.Count() > 0) {
                 // Base part of every field search: results module id, optional aid and section, the
                 // "adv" marker, this module's id and a fixed sort key. Each filter below appends
                 // "&name=value&", so doubled ampersands are expected; the redirect step drops the
@@ -429,7 +429,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                 // The AND/OR switch is read only when the setting shows it, and its control id
                 // uses the module id with no controlIndex prefix. If neither value is selected,
                 // neither flag is added.
-                if (GetSearchSettings2().ShowCFUseORBetweenElements) {
+                if (GetSearchSettings().ShowCFUseORBetweenElements) {
 
                     RadioButtonList andOrList = phCustomFields.FindControl("rbCFLRarop" + ModuleId.ToString()) as RadioButtonList;
                     if (andOrList != null) {
@@ -449,7 +449,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                 if (searchText.Length > 0) {
                     // Contains is the default when the setting matches none of the cases below.
                     string searchWay = "ValueContains";
-                    switch (GetSearchSettings2().SearchWay) {
+                    switch (GetSearchSettings().SearchWay) {
                         case (SearchWay.StartsWith):
                             searchWay = "ValueStartsWith";
                             break;
@@ -466,7 +466,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                     // is never added. ExtraQuery is inserted as is. section is filled from
                     // selectedCategoryId, as in the field path. The search text is always
                     // URL-encoded.
-                    query = "?value=" + displayResultsModuleId + (string.IsNullOrEmpty(socialQueryString) ? "" : "&aid=" + socialQueryString) + "&cf=adv&searchModId=" + ModuleId + (GetSearchSettings2().AutoAddChildCategories ? "&childCat=1" : GetSearchSettings2().ShowAllCategories ? "" : "&searchShowOnlyFrom1Cat=1") + (GetSearchSettings2().DisplayAllAuthors ? "" : "&searchShowOnlyFromUsers=1") + (string.IsNullOrEmpty(ExtraQuery) ? "" : ExtraQuery) + "&searchWay=" + searchWay + (selectedCategoryId != 0 ? "&section=" + selectedCategoryId : "") + "&v=" + HttpUtility.UrlEncode(searchText);
+                    query = "?value=" + displayResultsModuleId + (string.IsNullOrEmpty(socialQueryString) ? "" : "&aid=" + socialQueryString) + "&cf=adv&searchModId=" + ModuleId + (GetSearchSettings().AutoAddChildCategories ? "&childCat=1" : GetSearchSettings().ShowAllCategories ? "" : "&searchShowOnlyFrom1Cat=1") + (GetSearchSettings().DisplayAllAuthors ? "" : "&searchShowOnlyFromUsers=1") + (string.IsNullOrEmpty(ExtraQuery) ? "" : ExtraQuery) + "&searchWay=" + searchWay + (selectedCategoryId != 0 ? "&section=" + selectedCategoryId : "") + "&v=" + HttpUtility.UrlEncode(searchText);
                 }
             }
             // The friendly-URL provider gets the tab id followed by the query. NavigateURL instead

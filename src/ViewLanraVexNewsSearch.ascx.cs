@@ -285,7 +285,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
 
         #region other functions
 
-        private SearchController.SearchSettings GetSearchSettings2() {
+        private SearchController.SearchSettings GetSearchSettings() {
             return searchSettings;
         }
 
