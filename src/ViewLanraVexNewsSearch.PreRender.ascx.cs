@@ -206,9 +206,9 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
                     // Each checkbox in a matching list starts with choosedValue "0", which gives
                     // the client script a defined starting state.
-                    if (this.customFields.Any(x => IsDropDownFilter(x)))
+                    if (this.customFields.Any(x => IsCollapsedCheckBoxList(x)))
                     {
-                        foreach (var field in this.customFields.Where(x => IsDropDownFilterAlt(x)).ToList())
+                        foreach (var field in this.customFields.Where(x => IsCollapsedCheckBoxList(x)).ToList())
                         {
                             var checkBoxList = this.phCustomFields.FindControl(field.GetName()) as CheckBoxList;
                             if (checkBoxList != null)

@@ -16,30 +16,19 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             // Each read of this property builds a new collection, so the action list is never
             // cached between requests.
             get {
-                DotNetNuke.Entities.Modules.Actions.ModuleActionCollection a = new DotNetNuke.Entities.Modules.Actions.ModuleActionCollection();
-                DotNetNuke.Entities.Modules.Actions.ModuleActionCollection e = a;
-                // The action id comes from the base class so it does not collide with ids that
-                // other actions on the page have already taken.
-                int l = base.GetNextActionID();
-                // The title goes through the base class's localizing helper. The key at line 30 is
-                // passed raw from the same table entry to the URL resolver.
-                string o = base.@_(StringTable.LocalizedStringTable.GetString(23664));
-                string x = StringTable.LocalizedStringTable.GetString(23692);
-                string @as = "";
-                string by = "";
-                int @do = base.TabId;
-                int eg = base.ModuleId;
-                string eh = StringTable.LocalizedStringTable.GetString(23664);
-                bool ei = true;
+                DotNetNuke.Entities.Modules.Actions.ModuleActionCollection actions = new DotNetNuke.Entities.Modules.Actions.ModuleActionCollection();
                 // The social query string of the current request is carried into the settings URL,
                 // so opening settings keeps those parameters.
-                System.Collections.Generic.List<string> c = new System.Collections.Generic.List<string>();
-                c.Add(EvriRen.Modules.LanraVexNews.Common.View.CommonView.GetSocialQueryString(((System.Web.UI.UserControl)(this)).Request));
-                // Only users with Edit access see this action. The two false flags and the true
-                // flag are positional arguments of the platform's Add overload, so keep their
+                System.Collections.Generic.List<string> additionalParameters = new System.Collections.Generic.List<string>();
+                additionalParameters.Add(EvriRen.Modules.LanraVexNews.Common.View.CommonView.GetSocialQueryString(this.Request));
+                // The action id comes from the base class so it does not collide with ids that
+                // other actions on the page have already taken. The title goes through the base
+                // class's localizing helper; the URL resolver gets the raw key of the same table
+                // entry. Only users with Edit access see this action. The two false flags and the
+                // true flag are positional arguments of the platform's Add overload, so keep their
                 // order when editing.
-                e.Add(l, o, x, @as, by, EvriRen.Modules.LanraVexNews.LinkManager.UrlResolve.GetUrl(@do, eg, eh, ei, c), false, DotNetNuke.Security.SecurityAccessLevel.Edit, true, false);
-                return a;
+                actions.Add(base.GetNextActionID(), base.@_(StringTable.LocalizedStringTable.GetString(23664)), StringTable.LocalizedStringTable.GetString(23692), "", "", EvriRen.Modules.LanraVexNews.LinkManager.UrlResolve.GetUrl(base.TabId, base.ModuleId, StringTable.LocalizedStringTable.GetString(23664), true, additionalParameters), false, DotNetNuke.Security.SecurityAccessLevel.Edit, true, false);
+                return actions;
             }
         }
         
@@ -51,24 +40,22 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         protected void UpdatePanel_Unload(object sender, System.EventArgs e) {
             // The ScriptManager call below runs only when the module is not editable; in edit mode
             // the panel is left as it is.
-            if ((base.IsEditable == false)) {
+            if (base.IsEditable == false) {
                 // The target method is non-public, so it can only be reached by reflection over
                 // instance, non-public members of ScriptManager.
-                System.Reflection.MethodInfo[] l = typeof(System.Web.UI.ScriptManager).GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                System.Func<System.Reflection.MethodInfo, bool> o;
+                System.Reflection.MethodInfo[] methods = typeof(System.Web.UI.ScriptManager).GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
                 // The filter delegate is created once and kept in a static field. If two requests
                 // race here, both store an equivalent delegate, so the outcome is the same.
-                if ((ViewLanraVexNewsSearch.methodFilter == null)) {
+                if (ViewLanraVexNewsSearch.methodFilter == null) {
                     ViewLanraVexNewsSearch.methodFilter = IsNamedMethod;
                 }
-                o = ViewLanraVexNewsSearch.methodFilter;
                 // First throws InvalidOperationException when no method matches the looked-up
                 // name, so this handler fails loudly rather than silently doing nothing.
-                System.Reflection.MethodInfo x = System.Linq.Enumerable.First(System.Linq.Enumerable.Where(((System.Collections.Generic.IEnumerable<System.Reflection.MethodInfo>)(l)), o));
+                System.Reflection.MethodInfo method = System.Linq.Enumerable.First(System.Linq.Enumerable.Where(methods, ViewLanraVexNewsSearch.methodFilter));
                 // The sender is cast with "as", so a sender that is not an UpdatePanel is passed
                 // on as null. The ScriptManager comes from the current page; the call needs one to
                 // be present on that page.
-                x.Invoke(((object)(System.Web.UI.ScriptManager.GetCurrent(this.Page))), new object[] {
+                method.Invoke(System.Web.UI.ScriptManager.GetCurrent(this.Page), new object[] {
                             (sender as System.Web.UI.UpdatePanel)});
             }
         }
@@ -78,7 +65,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         /// </summary>
         public ViewLanraVexNewsSearch() {
             // Defaults for a fresh control: the module is visible, a social query and an executed
-            // search are assumed, no letter is selected, and no item is pending.
+            // search are assumed, there is no social query string, and no item is pending.
             this.isModuleVisible = true;
             this.cultureCode = string.Empty;
             this.hasSocialQuery = true;
@@ -99,63 +86,42 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         /// <summary>
         /// Determines whether the value contains the social query marker.
         /// </summary>
-        /// <param name="a">The a.</param>
+        /// <param name="value">The value.</param>
         /// <returns>The return value.</returns>
-        private static bool HasSocialQuery(string a) {
+        private static bool HasSocialQuery(string value) {
             // Contains throws on a null argument, so the caller must pass a non-null string.
-            return a.Contains(StringTable.LocalizedStringTable.GetString(14));
+            return value.Contains(StringTable.LocalizedStringTable.GetString(14));
         }
         
         /// <summary>
         /// Determines whether the author belongs to no group.
         /// </summary>
-        /// <param name="a">The a.</param>
+        /// <param name="author">The author.</param>
         /// <returns>The return value.</returns>
-        private static bool HasNoGroup(EvriRen.Modules.LanraVexNews.Authors.Author a) {
+        private static bool HasNoGroup(EvriRen.Modules.LanraVexNews.Authors.Author author) {
             // An author without a GroupID value counts as ungrouped; a GroupID of zero still
             // counts as grouped.
-            return !a.GroupID.HasValue;
+            return !author.GroupID.HasValue;
         }
         
         /// <summary>
         /// Compares two authors by display name.
         /// </summary>
-        /// <param name="a">The a.</param>
-        /// <param name="c">The c.</param>
+        /// <param name="first">The first author.</param>
+        /// <param name="second">The second author.</param>
         /// <returns>The return value.</returns>
-        private static int CompareByDisplayName(EvriRen.Modules.LanraVexNews.Authors.Author a, EvriRen.Modules.LanraVexNews.Authors.Author c) {
+        private static int CompareByDisplayName(EvriRen.Modules.LanraVexNews.Authors.Author first, EvriRen.Modules.LanraVexNews.Authors.Author second) {
             // The comparison is culture-sensitive. A null DisplayName on the first author throws;
             // a null on the second sorts after any non-null first name.
-            return a.DisplayName.CompareTo(c.DisplayName);
-        }
-        
-        /// <summary>
-        /// Determines whether the author belongs to no group.
-        /// </summary>
-        /// <param name="a">The a.</param>
-        /// <returns>The return value.</returns>
-        private static bool IsUngroupedAuthor(EvriRen.Modules.LanraVexNews.Authors.Author a) {
-            // This behaves the same as HasNoGroup: only a missing GroupID counts as ungrouped.
-            return !a.GroupID.HasValue;
-        }
-        
-        /// <summary>
-        /// Compares two authors by display name.
-        /// </summary>
-        /// <param name="a">The a.</param>
-        /// <param name="c">The c.</param>
-        /// <returns>The return value.</returns>
-        private static int CompareAuthorsByName(EvriRen.Modules.LanraVexNews.Authors.Author a, EvriRen.Modules.LanraVexNews.Authors.Author c) {
-            // This behaves the same as CompareByDisplayName, including how it handles nulls.
-            return a.DisplayName.CompareTo(c.DisplayName);
+            return first.DisplayName.CompareTo(second.DisplayName);
         }
         
         /// <summary>
         /// Runs the search.
         /// </summary>
-        /// <param name="a">The a.</param>
-        /// <param name="c">The c.</param>
-        private void OnSearchRequested(object a, System.EventArgs c) {
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The event data.</param>
+        private void OnSearchRequested(object sender, System.EventArgs e) {
             // The search handler receives null for both sender and event args, so it must not read
             // either one.
             this.btnSearch_Click(null, null);
@@ -164,74 +130,45 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         /// <summary>
         /// Gets the count of a search letter.
         /// </summary>
-        /// <param name="a">The a.</param>
+        /// <param name="letter">The letter.</param>
         /// <returns>The return value.</returns>
-        private static int GetLetterCount(SearchLetter a) {
+        private static int GetLetterCount(SearchLetter letter) {
             // This returns the letter's own Count; no filtering or totals are applied here.
-            return a.Count;
-        }
-        
-        /// <summary>
-        /// Gets the count of a search letter.
-        /// </summary>
-        /// <param name="a">The a.</param>
-        /// <returns>The return value.</returns>
-        private static int GetLetterTotal(SearchLetter a) {
-            return a.Count;
-        }
-        
-        /// <summary>
-        /// Gets the count of a search letter.
-        /// </summary>
-        /// <param name="a">The a.</param>
-        /// <returns>The return value.</returns>
-        private static int GetLetterSize(SearchLetter a) {
-            return a.Count;
+            return letter.Count;
         }
         
         /// <summary>
         /// Determines whether the filter is a collapsed checkbox list.
         /// </summary>
-        /// <param name="a">The a.</param>
+        /// <param name="filter">The filter.</param>
         /// <returns>The return value.</returns>
-        private static bool IsDropDownFilter(ViewLanraVexNewsSearch.CustomFieldFilter a) {
+        private static bool IsCollapsedCheckBoxList(ViewLanraVexNewsSearch.CustomFieldFilter filter) {
             // Both conditions must hold. A checkbox list in any other view type, or a collapsed
             // view of another control type, does not match.
-            return ((a.GetControlType() == CFControlType.CheckBoxList) 
-                        && (a.GetViewType() == EvriRen.Modules.LanraVexNews.CustomFields.MultiElementSearchViewType.Collapsed));
-        }
-        
-        /// <summary>
-        /// Determines whether the filter is a collapsed checkbox list.
-        /// </summary>
-        /// <param name="a">The a.</param>
-        /// <returns>The return value.</returns>
-        private static bool IsDropDownFilterAlt(ViewLanraVexNewsSearch.CustomFieldFilter a) {
-            // This behaves the same as IsDropDownFilter.
-            return ((a.GetControlType() == CFControlType.CheckBoxList) 
-                        && (a.GetViewType() == EvriRen.Modules.LanraVexNews.CustomFields.MultiElementSearchViewType.Collapsed));
+            return ((filter.GetControlType() == CFControlType.CheckBoxList) 
+                        && (filter.GetViewType() == EvriRen.Modules.LanraVexNews.CustomFields.MultiElementSearchViewType.Collapsed));
         }
         
         /// <summary>
         /// Determines whether the filter is shown as a checkbox list without expanding.
         /// </summary>
-        /// <param name="a">The a.</param>
+        /// <param name="filter">The filter.</param>
         /// <returns>The return value.</returns>
-        private static bool IsCheckboxFilter(ViewLanraVexNewsSearch.CustomFieldFilter a) {
+        private static bool IsCheckboxFilter(ViewLanraVexNewsSearch.CustomFieldFilter filter) {
             // Only the view type is checked here, so a filter of any control type matches if its
             // view type is CheckboxListNoExpand.
-            return (a.GetViewType() == EvriRen.Modules.LanraVexNews.CustomFields.MultiElementSearchViewType.CheckboxListNoExpand);
+            return (filter.GetViewType() == EvriRen.Modules.LanraVexNews.CustomFields.MultiElementSearchViewType.CheckboxListNoExpand);
         }
         
         /// <summary>
         /// Determines whether the method has the looked-up name.
         /// </summary>
-        /// <param name="a">The a.</param>
+        /// <param name="method">The method.</param>
         /// <returns>The return value.</returns>
-        private static bool IsNamedMethod(System.Reflection.MethodInfo a) {
+        private static bool IsNamedMethod(System.Reflection.MethodInfo method) {
             // The name match uses ordinal, case-sensitive Equals, so the table entry must match
             // the ScriptManager method name exactly.
-            return a.Name.Equals(StringTable.LocalizedStringTable.GetString(23730));
+            return method.Name.Equals(StringTable.LocalizedStringTable.GetString(23730));
         }
         
         /// <summary>
