@@ -193,10 +193,10 @@ namespace EvriRen.Modules.LanraVexNews.Search
             }
             FilterItem slider = new FilterItem();
             slider.SetId(customFieldInfo.CustomFieldID);
-            slider.SetSortOrder(customFieldInfo.ControlTypeID);
-            slider.SetLabel(textBox.ID);
+            slider.SetControlType((CFControlType)customFieldInfo.ControlTypeID);
+            slider.SetTextBoxId(textBox.ID);
             slider.SetDescription(customFieldInfo.LabelValue);
-            slider.SetCode(customFieldInfo.RangeSource.Culture);
+            slider.SetCultureCode(customFieldInfo.RangeSource.Culture);
             slider.SetOffset(customFieldInfo.RangeSource.Min);
             slider.SetMinAmount(customFieldInfo.RangeSource.Min);
             slider.SetMaxAmount(customFieldInfo.RangeSource.Max);

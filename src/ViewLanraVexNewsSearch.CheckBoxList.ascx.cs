@@ -142,8 +142,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                         // records that those types treat as equal.
                                         ElementGroupRecord efs = new ElementGroupRecord();
                                         efs.SetId(Convert.ToInt32(parent));
-                                        efs.SetLetter(cblValue);
-                                        efs.SetTotal((int)CFControlType.CheckBoxList);
+                                        efs.SetValues(cblValue);
+                                        efs.SetControlType(CFControlType.CheckBoxList);
                                         if (!elementGroups.Contains(efs))
                                         {
                                             elementGroups.Add(efs);
@@ -151,9 +151,9 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
                                         CustomFieldItem efsLoad = new CustomFieldItem();
                                         efsLoad.SetId(Convert.ToInt32(parent));
-                                        efsLoad.SetTitle(cblValue);
-                                        efsLoad.SetColumns(customFieldInfo.CustomFieldID);
-                                        efsLoad.SetRows((int)CFControlType.CheckBoxList);
+                                        efsLoad.SetValues(cblValue);
+                                        efsLoad.SetChildFieldId(customFieldInfo.CustomFieldID);
+                                        efsLoad.SetControlType(CFControlType.CheckBoxList);
                                         if (!customFieldItems.Contains(efsLoad))
                                         {
                                             customFieldItems.Add(efsLoad);
@@ -251,8 +251,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                     // That cannot happen here, because this path runs only for a
                                     // child field.
                                     efs.SetId(Convert.ToInt32(childeSingleParentId));
-                                    efs.SetLetter(cblItemValues);
-                                    efs.SetTotal((int)CFControlType.CheckBoxList);
+                                    efs.SetValues(cblItemValues);
+                                    efs.SetControlType(CFControlType.CheckBoxList);
                                     if (!elementGroups.Contains(efs))
                                     {
                                         elementGroups.Add(efs);
@@ -260,9 +260,9 @@ namespace EvriRen.Modules.LanraVexNews.Search
 
                                     CustomFieldItem efsLoad = new CustomFieldItem();
                                     efsLoad.SetId(childeSingleParentId);
-                                    efsLoad.SetTitle(cblItemValues);
-                                    efsLoad.SetColumns(customFieldInfo.CustomFieldID);
-                                    efsLoad.SetRows((int)CFControlType.CheckBoxList);
+                                    efsLoad.SetValues(cblItemValues);
+                                    efsLoad.SetChildFieldId(customFieldInfo.CustomFieldID);
+                                    efsLoad.SetControlType(CFControlType.CheckBoxList);
                                     if (!customFieldItems.Contains(efsLoad))
                                     {
                                         customFieldItems.Add(efsLoad);

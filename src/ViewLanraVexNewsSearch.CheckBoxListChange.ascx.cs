@@ -202,16 +202,16 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                         // add or update search values
                                         for (int cFlSi = 0; cFlSi < customFieldItems.Count; cFlSi++)
                                         {
-                                            if (customFieldItems[cFlSi].GetRows() == 23 && customFieldItems[cFlSi].GetId() == senderCustomFieldID && customFieldItems[cFlSi].GetColumns() == element.CustomFieldID )
+                                            if (customFieldItems[cFlSi].GetControlType() == CFControlType.CheckBoxList && customFieldItems[cFlSi].GetId() == senderCustomFieldID && customFieldItems[cFlSi].GetChildFieldId() == element.CustomFieldID )
                                             {
                                                 customFieldItems.RemoveAt(cFlSi); break;
                                             }
                                         }
                                         CustomFieldItem scf = new CustomFieldItem();
                                         scf.SetId(senderCustomFieldID);
-                                        scf.SetTitle(childElementIDs);
-                                        scf.SetColumns(element.CustomFieldID);
-                                        scf.SetRows(23);
+                                        scf.SetValues(childElementIDs);
+                                        scf.SetChildFieldId(element.CustomFieldID);
+                                        scf.SetControlType(CFControlType.CheckBoxList);
                                         // Whether this check prevents a duplicate depends on how
                                         // CustomFieldItem defines equality. Since a matching entry
                                         // was just removed, the new item is normally added.
@@ -298,16 +298,16 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                             // add or update search values
                                             for (int cFlSi = 0; cFlSi < customFieldItems.Count; cFlSi++)
                                             {
-                                                if (customFieldItems[cFlSi].GetRows() == 23 && customFieldItems[cFlSi].GetId() == senderCustomFieldID && customFieldItems[cFlSi].GetColumns() == element.CustomFieldID )
+                                                if (customFieldItems[cFlSi].GetControlType() == CFControlType.CheckBoxList && customFieldItems[cFlSi].GetId() == senderCustomFieldID && customFieldItems[cFlSi].GetChildFieldId() == element.CustomFieldID )
                                                 {
                                                     customFieldItems.RemoveAt(cFlSi); break;
                                                 }
                                             }
                                             CustomFieldItem scf = new CustomFieldItem();
                                             scf.SetId(senderCustomFieldID);
-                                            scf.SetTitle(childElementIDs);
-                                            scf.SetColumns(element.CustomFieldID);
-                                            scf.SetRows(23);
+                                            scf.SetValues(childElementIDs);
+                                            scf.SetChildFieldId(element.CustomFieldID);
+                                            scf.SetControlType(CFControlType.CheckBoxList);
                                             if (!customFieldItems.Contains(scf))
                                             {
                                                 customFieldItems.Add(scf);
@@ -329,7 +329,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                         CheckBoxList cblChild = phCustomFields.FindControl(parentCFID + SearchUtilities.CheckBoxListDataItems + singlChCF.CustomFieldID + SearchUtilities.ChildCheckBoxListDataItems) as CheckBoxList;
                                         if (cblChild != null)
                                         {
-                                            ResetChildFields(singlChCF.CustomFieldID, parentCFID, 23);
+                                            ResetChildFields(singlChCF.CustomFieldID, parentCFID, CFControlType.CheckBoxList);
                                             HtmlGenericControl divChildContainer = phCustomFields.FindControl(SearchUtilities.SarchContainerSpanController + singlChCF.CustomFieldID + SearchUtilities.ModuleIdLabel + ModuleId) as HtmlGenericControl;
                                             if (divChildContainer != null)
                                             {
@@ -357,7 +357,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                     CheckBoxList cblChild = phCustomFields.FindControl(parentCFID + SearchUtilities.CheckBoxListDataItems + singlChCF.CustomFieldID + SearchUtilities.ChildCheckBoxListDataItems) as CheckBoxList;
                                     if (cblChild != null)
                                     {
-                                        ResetChildFields(singlChCF.CustomFieldID, parentCFID, 23);
+                                        ResetChildFields(singlChCF.CustomFieldID, parentCFID, CFControlType.CheckBoxList);
                                         HtmlGenericControl divChildContainer = phCustomFields.FindControl(SearchUtilities.SarchContainerSpanController + singlChCF.CustomFieldID + SearchUtilities.ModuleIdLabel + ModuleId) as HtmlGenericControl;
                                         if (divChildContainer != null)
                                         {
@@ -376,7 +376,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                         ListBox lbChild = phCustomFields.FindControl(parentCFID + SearchUtilities.CheckBoxListDataItems + singlChCF.CustomFieldID + SearchUtilities.ChildCheckBoxListDataItems) as ListBox;
                                         if (lbChild != null)
                                         {
-                                            ResetChildFields(singlChCF.CustomFieldID, parentCFID, 23); 
+                                            ResetChildFields(singlChCF.CustomFieldID, parentCFID, CFControlType.CheckBoxList); 
                                             HtmlGenericControl divChildContainer = phCustomFields.FindControl(SearchUtilities.SarchContainerSpanController + singlChCF.CustomFieldID + SearchUtilities.ModuleIdLabel + ModuleId) as HtmlGenericControl;
                                             if (divChildContainer != null)
                                             {

@@ -148,8 +148,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                 {
                                     ElementGroupRecord group = new ElementGroupRecord();
                                     group.SetId(Convert.ToInt32(parent));
-                                    group.SetCount(parentValue);
-                                    group.SetTotal(20);
+                                    group.SetValue(parentValue);
+                                    group.SetControlType(CFControlType.DropDownList);
                                     // The Contains checks rely on the equality defined by
                                     // ElementGroupRecord and CustomFieldItem. Unless those types
                                     // override it, a newly created record never matches and is
@@ -160,9 +160,9 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                     }
                                     CustomFieldItem item = new CustomFieldItem();
                                     item.SetId(Convert.ToInt32(parent));
-                                    item.SetSortOrder(parentValue);
-                                    item.SetColumns(customFieldInfo.CustomFieldID);
-                                    item.SetRows(20);
+                                    item.SetValue(parentValue);
+                                    item.SetChildFieldId(customFieldInfo.CustomFieldID);
+                                    item.SetControlType(CFControlType.DropDownList);
                                     if (!customFieldItems.Contains(item))
                                     {
                                         customFieldItems.Add(item);
@@ -257,17 +257,17 @@ namespace EvriRen.Modules.LanraVexNews.Search
                             {
                                 ElementGroupRecord picked = new ElementGroupRecord();
                                 picked.SetId(childeSingleParentId);
-                                picked.SetCount(selectedCFMultiElementID2);
-                                picked.SetTotal(20);
+                                picked.SetValue(selectedCFMultiElementID2);
+                                picked.SetControlType(CFControlType.DropDownList);
                                 if (!elementGroups.Contains(picked))
                                 {
                                     elementGroups.Add(picked);
                                 }
                                 CustomFieldItem pickedSingleValue = new CustomFieldItem();
                                 pickedSingleValue.SetId(childeSingleParentId);
-                                pickedSingleValue.SetSortOrder(selectedCFMultiElementID2);
-                                pickedSingleValue.SetColumns(customFieldInfo.CustomFieldID);
-                                pickedSingleValue.SetRows(20);
+                                pickedSingleValue.SetValue(selectedCFMultiElementID2);
+                                pickedSingleValue.SetChildFieldId(customFieldInfo.CustomFieldID);
+                                pickedSingleValue.SetControlType(CFControlType.DropDownList);
                                 if (!customFieldItems.Contains(pickedSingleValue))
                                 {
                                     customFieldItems.Add(pickedSingleValue);

@@ -112,8 +112,8 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                         keyValue = keyValue.Remove(keyValue.Length - 1, 1);
                                         var elementGroup = new ElementGroupRecord();
                                         elementGroup.SetId(Convert.ToInt32(_parentIdStr));
-                                        elementGroup.SetLetter(keyValue);
-                                        elementGroup.SetTotal(23);
+                                        elementGroup.SetValues(keyValue);
+                                        elementGroup.SetControlType(CFControlType.CheckBoxList);
                                         // Contains relies on the equality defined by
                                         // ElementGroupRecord; with reference equality a fresh
                                         // instance is never found and duplicates are added.
@@ -121,13 +121,13 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                             this.elementGroups.Add(elementGroup);
 
                                         // This record ties the parent id (SetId) to this child's
-                                        // CustomFieldID (SetColumns) together with the joined
+                                        // CustomFieldID (SetChildFieldId) together with the joined
                                         // parent values.
                                         var customFieldItem = new CustomFieldItem();
                                         customFieldItem.SetId(Convert.ToInt32(_parentIdStr));
-                                        customFieldItem.SetTitle(keyValue);
-                                        customFieldItem.SetColumns(customFieldInfo.CustomFieldID);
-                                        customFieldItem.SetRows(23);
+                                        customFieldItem.SetValues(keyValue);
+                                        customFieldItem.SetChildFieldId(customFieldInfo.CustomFieldID);
+                                        customFieldItem.SetControlType(CFControlType.CheckBoxList);
                                         if (!this.customFieldItems.Contains(customFieldItem))
                                             this.customFieldItems.Add(customFieldItem);
                                     }
@@ -209,16 +209,16 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                     keyValue = keyValue.Remove(keyValue.Length - 1, 1);
                                     var elementGroup = new ElementGroupRecord();
                                     elementGroup.SetId(childeSingleParentId);
-                                    elementGroup.SetLetter(keyValue);
-                                    elementGroup.SetTotal(23);
+                                    elementGroup.SetValues(keyValue);
+                                    elementGroup.SetControlType(CFControlType.CheckBoxList);
                                     if (!this.elementGroups.Contains(elementGroup))
                                         this.elementGroups.Add(elementGroup);
 
                                     var customFieldItem = new CustomFieldItem();
                                     customFieldItem.SetId(childeSingleParentId);
-                                    customFieldItem.SetTitle(keyValue);
-                                    customFieldItem.SetColumns(customFieldInfo.CustomFieldID);
-                                    customFieldItem.SetRows(23);
+                                    customFieldItem.SetValues(keyValue);
+                                    customFieldItem.SetChildFieldId(customFieldInfo.CustomFieldID);
+                                    customFieldItem.SetControlType(CFControlType.CheckBoxList);
                                     if (!this.customFieldItems.Contains(customFieldItem))
                                         this.customFieldItems.Add(customFieldItem);
 

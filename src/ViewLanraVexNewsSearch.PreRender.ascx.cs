@@ -455,7 +455,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                     // A direct cast is used, so a control with that name that is
                                     // not a TextBox throws here; a missing control only skips the
                                     // item.
-                                    var textBox = (TextBox)this.phCustomFields.FindControl(item.GetLabel());
+                                    var textBox = (TextBox)this.phCustomFields.FindControl(item.GetTextBoxId());
                                     if (textBox != null)
                                     {
                                         htmlForCustomScript.Append(Strings.GetString(20796) + textBox.ClientID + Strings.GetString(20808) + item.GetOffset().ToString(CultureInfo.InvariantCulture) + Strings.GetString(20886) + item.GetMaxAmount().ToString(CultureInfo.InvariantCulture) + Strings.GetString(146));
@@ -477,21 +477,22 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                             htmlForCustomScript.Append(Strings.GetString(20928) + item.GetMinAmount().ToString(CultureInfo.InvariantCulture) + Strings.GetString(20944) + item.GetStep().ToString(CultureInfo.InvariantCulture) + Strings.GetString(146));
                                         }
 
-                                        // Sort order 4 and 5 use the same default label; 5 also
-                                        // adds the currency symbol of the item's code, placed
+                                        // Decimal and money ranges use the same default label;
+                                        // money also adds the currency symbol of the item's
+                                        // culture code, placed
                                         // before or after the number depending on
                                         // CultureStartsWithLetter.
-                                        if (item.GetSortOrder() == 4)
+                                        if (item.GetControlType() == CFControlType.DecimalRange)
                                         {
                                             htmlForCustomScript.Append(Strings.GetString(20992) + (String.IsNullOrEmpty(item.GetDescription()) ? Strings.GetString(21040) : item.GetDescription()) + Strings.GetString(146));
                                         }
-                                        else if (item.GetSortOrder() == 5)
+                                        else if (item.GetControlType() == CFControlType.MoneyRange)
                                         {
                                             htmlForCustomScript.Append(Strings.GetString(20992) + (String.IsNullOrEmpty(item.GetDescription()) ? Strings.GetString(21040) : item.GetDescription()) + Strings.GetString(146));
-                                            if (this.CultureStartsWithLetter(item.GetCode()))
-                                                htmlForCustomScript.Append(Strings.GetString(21052) + CultureInfo.CreateSpecificCulture(item.GetCode()).NumberFormat.CurrencySymbol + Strings.GetString(21074));
+                                            if (this.CultureStartsWithLetter(item.GetCultureCode()))
+                                                htmlForCustomScript.Append(Strings.GetString(21052) + CultureInfo.CreateSpecificCulture(item.GetCultureCode()).NumberFormat.CurrencySymbol + Strings.GetString(21074));
                                             else
-                                                htmlForCustomScript.Append(Strings.GetString(21082) + CultureInfo.CreateSpecificCulture(item.GetCode()).NumberFormat.CurrencySymbol + Strings.GetString(21074));
+                                                htmlForCustomScript.Append(Strings.GetString(21082) + CultureInfo.CreateSpecificCulture(item.GetCultureCode()).NumberFormat.CurrencySymbol + Strings.GetString(21074));
                                         }
                                         else
                                         {
@@ -515,22 +516,22 @@ namespace EvriRen.Modules.LanraVexNews.Search
                                 sbSliders.Append(Strings.GetString(21240) + this.ModuleId + Strings.GetString(21308));
                                 foreach (var item in this.filterItems)
                                 {
-                                    var textBox = (TextBox)this.phCustomFields.FindControl(item.GetLabel());
+                                    var textBox = (TextBox)this.phCustomFields.FindControl(item.GetTextBoxId());
                                     if (textBox != null)
                                     {
                                         sbSliders.Append(Strings.GetString(20796) + textBox.ClientID + Strings.GetString(20808) + item.GetOffset().ToString(CultureInfo.InvariantCulture) + Strings.GetString(20886) + item.GetMaxAmount().ToString(CultureInfo.InvariantCulture) + Strings.GetString(146));
 
-                                        if (item.GetSortOrder() == 4)
+                                        if (item.GetControlType() == CFControlType.DecimalRange)
                                         {
                                             sbSliders.Append(Strings.GetString(20992) + (String.IsNullOrEmpty(item.GetDescription()) ? Strings.GetString(21040) : item.GetDescription()) + Strings.GetString(146));
                                         }
-                                        else if (item.GetSortOrder() == 5)
+                                        else if (item.GetControlType() == CFControlType.MoneyRange)
                                         {
                                             sbSliders.Append(Strings.GetString(20992) + (String.IsNullOrEmpty(item.GetDescription()) ? Strings.GetString(21040) : item.GetDescription()) + Strings.GetString(146));
-                                            if (this.CultureStartsWithLetter(item.GetCode()))
-                                                sbSliders.Append(Strings.GetString(21052) + CultureInfo.CreateSpecificCulture(item.GetCode()).NumberFormat.CurrencySymbol + Strings.GetString(21074));
+                                            if (this.CultureStartsWithLetter(item.GetCultureCode()))
+                                                sbSliders.Append(Strings.GetString(21052) + CultureInfo.CreateSpecificCulture(item.GetCultureCode()).NumberFormat.CurrencySymbol + Strings.GetString(21074));
                                             else
-                                                sbSliders.Append(Strings.GetString(21082) + CultureInfo.CreateSpecificCulture(item.GetCode()).NumberFormat.CurrencySymbol + Strings.GetString(21074));
+                                                sbSliders.Append(Strings.GetString(21082) + CultureInfo.CreateSpecificCulture(item.GetCultureCode()).NumberFormat.CurrencySymbol + Strings.GetString(21074));
                                         }
                                         else
                                         {
@@ -565,28 +566,28 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     {
                         foreach (var group in this.elementGroups)
                         {
-                            // Total 20 identifies a drop-down group and 23 a checkbox list group;
+                            // The control type tells a drop-down group from a checkbox list group;
                             // the control id is the control index, a separator, the group id and a
                             // suffix for the kind.
-                            if (group.GetTotal() == 20)
+                            if (group.GetControlType() == CFControlType.DropDownList)
                             {
                                 var ddl = this.phCustomFields.FindControl(this.controlIndex + Strings.GetString(14) + group.GetId() + Strings.GetString(20)) as DropDownList;
                                 if (ddl != null)
                                 {
-                                    this.hfParenSelectedValue.Value = this.hfParenSelectedValue.Value + ddl.ClientID + Strings.GetString(1094) + group.GetCount() + Strings.GetString(1088);
+                                    this.hfParenSelectedValue.Value = this.hfParenSelectedValue.Value + ddl.ClientID + Strings.GetString(1094) + group.GetValue() + Strings.GetString(1088);
                                 }
                             }
-                            else if (group.GetTotal() == 23)
+                            else if (group.GetControlType() == CFControlType.CheckBoxList)
                             {
                                 var checkBoxList = this.phCustomFields.FindControl(this.controlIndex + Strings.GetString(14) + group.GetId() + Strings.GetString(50)) as CheckBoxList;
                                 if (checkBoxList != null)
                                 {
-                                    var choosedValues = group.GetLetter().Split(Strings.GetString(146).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                                    var choosedValues = group.GetValues().Split(Strings.GetString(146).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                                     // A checkbox group with no chosen values is left out of the
                                     // hidden field.
                                     if (choosedValues.Length > 0)
                                     {
-                                        this.hfParenSelectedValue.Value = this.hfParenSelectedValue.Value + checkBoxList.ClientID + Strings.GetString(1094) + group.GetLetter() + Strings.GetString(1088);
+                                        this.hfParenSelectedValue.Value = this.hfParenSelectedValue.Value + checkBoxList.ClientID + Strings.GetString(1094) + group.GetValues() + Strings.GetString(1088);
                                     }
                                 }
                             }
@@ -600,15 +601,15 @@ namespace EvriRen.Modules.LanraVexNews.Search
                     {
                         foreach (var item in this.customFieldItems)
                         {
-                            string entryStart = this.controlIndex + Strings.GetString(14) + item.GetColumns() + Strings.GetString(21582) + item.GetId() + Strings.GetString(1094);
+                            string entryStart = this.controlIndex + Strings.GetString(14) + item.GetChildFieldId() + Strings.GetString(21582) + item.GetId() + Strings.GetString(1094);
                             this.hfCFLastTriggerdByList.Value = Regex.Replace(this.hfCFLastTriggerdByList.Value, "(?<=^|" + Regex.Escape(Strings.GetString(1088)) + ")" + Regex.Escape(entryStart) + ".*?" + Regex.Escape(Strings.GetString(1088)), "");
-                            if (item.GetRows() == 20)
+                            if (item.GetControlType() == CFControlType.DropDownList)
                             {
-                                this.hfCFLastTriggerdByList.Value = this.hfCFLastTriggerdByList.Value + entryStart + item.GetSortOrder() + Strings.GetString(1088);
+                                this.hfCFLastTriggerdByList.Value = this.hfCFLastTriggerdByList.Value + entryStart + item.GetValue() + Strings.GetString(1088);
                             }
-                            else if (item.GetRows() == 23)
+                            else if (item.GetControlType() == CFControlType.CheckBoxList)
                             {
-                                this.hfCFLastTriggerdByList.Value = this.hfCFLastTriggerdByList.Value + entryStart + item.GetTitle() + Strings.GetString(1088);
+                                this.hfCFLastTriggerdByList.Value = this.hfCFLastTriggerdByList.Value + entryStart + item.GetValues() + Strings.GetString(1088);
                             }
                         }
                     }

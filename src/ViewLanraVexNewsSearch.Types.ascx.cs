@@ -219,11 +219,11 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         /// </summary>
         private sealed class FilterItem {
             private int id;
-            private int sortOrder;
-            private string label;
+            private CFControlType controlType;
+            private string textBoxId;
             private decimal minAmount;
             private decimal step;
-            private string code;
+            private string cultureCode;
             private decimal offset;
             private decimal maxAmount;
             private string description;
@@ -258,35 +258,35 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             }
             
             /// <summary>
-            /// Gets the sort order.
+            /// Gets the control type.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public int GetSortOrder() {
-                return this.sortOrder;
+            public CFControlType GetControlType() {
+                return this.controlType;
             }
             
             /// <summary>
-            /// Sets the sort order.
+            /// Sets the control type.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetSortOrder(int a) {
-                this.sortOrder = a;
+            public void SetControlType(CFControlType a) {
+                this.controlType = a;
             }
             
             /// <summary>
-            /// Gets the label.
+            /// Gets the text box id.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public string GetLabel() {
-                return this.label;
+            public string GetTextBoxId() {
+                return this.textBoxId;
             }
             
             /// <summary>
-            /// Sets the label.
+            /// Sets the text box id.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetLabel(string a) {
-                this.label = a;
+            public void SetTextBoxId(string a) {
+                this.textBoxId = a;
             }
             
             /// <summary>
@@ -322,19 +322,19 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             }
             
             /// <summary>
-            /// Gets the code.
+            /// Gets the culture code.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public string GetCode() {
-                return this.code;
+            public string GetCultureCode() {
+                return this.cultureCode;
             }
             
             /// <summary>
-            /// Sets the code.
+            /// Sets the culture code.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetCode(string a) {
-                this.code = a;
+            public void SetCultureCode(string a) {
+                this.cultureCode = a;
             }
             
             /// <summary>
@@ -520,13 +520,13 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         /// </summary>
         private sealed class ElementGroupRecord {
             private int id;
-            private int count;
+            private int value;
             /// <summary>
-            /// Count and total are separate fields here; nothing in this class keeps them
-            /// consistent with each other.
+            /// The single value of a drop-down parent, or the joined values of a check box list
+            /// parent, as the control type says.
             /// </summary>
-            private string letter2;
-            private int total;
+            private string values;
+            private CFControlType controlType;
             
             /// <summary>
             /// Gets the id.
@@ -545,51 +545,51 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             }
             
             /// <summary>
-            /// Gets the count.
+            /// Gets the value.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public int GetCount() {
-                return this.count;
+            public int GetValue() {
+                return this.value;
             }
             
             /// <summary>
-            /// Sets the count.
+            /// Sets the value.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetCount(int a) {
-                this.count = a;
+            public void SetValue(int a) {
+                this.value = a;
             }
             
             /// <summary>
-            /// Gets the letter.
+            /// Gets the values.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public string GetLetter() {
-                return this.letter2;
+            public string GetValues() {
+                return this.values;
             }
             
             /// <summary>
-            /// Sets the letter.
+            /// Sets the values.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetLetter(string a) {
-                this.letter2 = a;
+            public void SetValues(string a) {
+                this.values = a;
             }
             
             /// <summary>
-            /// Gets the total.
+            /// Gets the control type.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public int GetTotal() {
-                return this.total;
+            public CFControlType GetControlType() {
+                return this.controlType;
             }
             
             /// <summary>
-            /// Sets the total.
+            /// Sets the control type.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetTotal(int a) {
-                this.total = a;
+            public void SetControlType(CFControlType a) {
+                this.controlType = a;
             }
         }
         
@@ -598,13 +598,14 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         /// </summary>
         private sealed class CustomFieldItem {
             private int id;
-            private int sortOrder;
-            private string title;
-            private int columns;
+            private int value;
+            private string values;
+            private int childFieldId;
             /// <summary>
-            /// Columns and rows default to zero; nothing here enforces a minimum value.
+            /// The control type of the parent field, which says whether value or values holds
+            /// its choice.
             /// </summary>
-            private int rows;
+            private CFControlType controlType;
             
             /// <summary>
             /// Gets the id.
@@ -623,67 +624,67 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             }
             
             /// <summary>
-            /// Gets the sort order.
+            /// Gets the value.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public int GetSortOrder() {
-                return this.sortOrder;
+            public int GetValue() {
+                return this.value;
             }
             
             /// <summary>
-            /// Sets the sort order.
+            /// Sets the value.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetSortOrder(int a) {
-                this.sortOrder = a;
+            public void SetValue(int a) {
+                this.value = a;
             }
             
             /// <summary>
-            /// Gets the title.
+            /// Gets the values.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public string GetTitle() {
-                return this.title;
+            public string GetValues() {
+                return this.values;
             }
             
             /// <summary>
-            /// Sets the title.
+            /// Sets the values.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetTitle(string a) {
-                this.title = a;
+            public void SetValues(string a) {
+                this.values = a;
             }
             
             /// <summary>
-            /// Gets the columns.
+            /// Gets the child field id.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public int GetColumns() {
-                return this.columns;
+            public int GetChildFieldId() {
+                return this.childFieldId;
             }
             
             /// <summary>
-            /// Sets the columns.
+            /// Sets the child field id.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetColumns(int a) {
-                this.columns = a;
+            public void SetChildFieldId(int a) {
+                this.childFieldId = a;
             }
             
             /// <summary>
-            /// Gets the rows.
+            /// Gets the control type.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public int GetRows() {
-                return this.rows;
+            public CFControlType GetControlType() {
+                return this.controlType;
             }
             
             /// <summary>
-            /// Sets the rows.
+            /// Sets the control type.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetRows(int a) {
-                this.rows = a;
+            public void SetControlType(CFControlType a) {
+                this.controlType = a;
             }
         }
         

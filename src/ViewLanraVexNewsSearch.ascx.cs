@@ -121,7 +121,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                                         // Deeper descendants are cleared first through the
                                         // recursive reset, before this child list is itself
                                         // emptied.
-                                        this.ResetChildFields(parent.CustomFieldID, layoutRowID, 20);
+                                        this.ResetChildFields(parent.CustomFieldID, layoutRowID, CFControlType.DropDownList);
                                         // The "-1" placeholder item is kept so the disabled list
                                         // still shows its prompt; if it is absent the list is left
                                         // with no items at all.
@@ -194,14 +194,14 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                                             }
                                         }
                                          
-                                        // Only one (type 20, sender, child) entry is kept in
+                                        // Only one (drop-down, sender, child) entry is kept in
                                         // customFieldItems: the old one is removed before the new
-                                        // one is added. The sort order slot carries the selected
-                                        // value of the sender, which must parse as an int.
+                                        // one is added. Its value is the selected value of the
+                                        // sender, which must parse as an int.
                                         for (int k = 0; k < customFieldItems.Count; k++) {
-                                            if (customFieldItems[k].GetRows() == 20 &&
+                                            if (customFieldItems[k].GetControlType() == CFControlType.DropDownList &&
                                                 customFieldItems[k].GetId() == senderCustomFieldID &&
-                                                customFieldItems[k].GetColumns() == currentCustomField.CustomFieldID
+                                                customFieldItems[k].GetChildFieldId() == currentCustomField.CustomFieldID
                                                ) {
                                                 customFieldItems.RemoveAt(k);
                                                 break;
@@ -209,9 +209,9 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                                         }
                                         CustomFieldItem senderCustomField = new CustomFieldItem();
                                         senderCustomField.SetId(senderCustomFieldID);
-                                        senderCustomField.SetSortOrder(Convert.ToInt32(ddl.SelectedValue));
-                                        senderCustomField.SetColumns(currentCustomField.CustomFieldID);
-                                        senderCustomField.SetRows(20);
+                                        senderCustomField.SetValue(Convert.ToInt32(ddl.SelectedValue));
+                                        senderCustomField.SetChildFieldId(currentCustomField.CustomFieldID);
+                                        senderCustomField.SetControlType(CFControlType.DropDownList);
                                         if (!customFieldItems.Contains(senderCustomField)) {
                                             customFieldItems.Add(senderCustomField);
                                         }
@@ -225,7 +225,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                                                 foreach (CustomFieldInfo parent in childParentCFs) {
                                                     DropDownList parentDDL = phCustomFields.FindControl((layoutRowID) + "_" + (parent.CustomFieldID) + "_ddl") as DropDownList;
                                                     if (parentDDL != null) {
-                                                        this.ResetChildFields(parent.CustomFieldID, layoutRowID, 20);
+                                                        this.ResetChildFields(parent.CustomFieldID, layoutRowID, CFControlType.DropDownList);
                                                         ListItem parentSelectLI = parentDDL.Items.FindByValue("-1");
                                                         if (parentSelectLI != null) {
                                                             parentDDL.Items.Clear();
@@ -238,9 +238,9 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                                                         // Removes at most one matching entry; the loop stops
                                                         // at the first match.
                                                         for (int j = 0; j < customFieldItems.Count; j++) {
-                                                            if (customFieldItems[j].GetRows() == 20 &&
+                                                            if (customFieldItems[j].GetControlType() == CFControlType.DropDownList &&
                                                                 customFieldItems[j].GetId() == senderCustomFieldID &&
-                                                                customFieldItems[j].GetColumns() == currentCustomField.CustomFieldID
+                                                                customFieldItems[j].GetChildFieldId() == currentCustomField.CustomFieldID
                                                               ) {
                                                                 customFieldItems.RemoveAt(j);
                                                                 break;
@@ -261,7 +261,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                                     foreach (CustomFieldInfo parent in childParentCFs) {
                                         DropDownList parentDDL = phCustomFields.FindControl((layoutRowID) + "_" + (parent.CustomFieldID) + "_ddl") as DropDownList;
                                         if (parentDDL != null) {
-                                            this.ResetChildFields(parent.CustomFieldID, layoutRowID, 20);
+                                            this.ResetChildFields(parent.CustomFieldID, layoutRowID, CFControlType.DropDownList);
                                             ListItem selectLI = parentDDL.Items.FindByValue("-1");
                                             if (selectLI != null) {
                                                 parentDDL.Items.Clear();
@@ -308,21 +308,22 @@ namespace EvriRen.Modules.LanraVexNews.Search {
 
         /// <summary>
         /// Recursively empties and disables every list below senderCustomFieldID in one layout row
-        /// and drops their filter entries. childControlTypeID picks the control kind: 20 for
-        /// dropdowns ("_ddl"), 23 for checkbox lists ("_0"); any other value does nothing.
+        /// and drops their filter entries. childControlType picks the control kind: DropDownList
+        /// for dropdowns ("_ddl"), CheckBoxList for checkbox lists ("_0"); any other value does
+        /// nothing.
         /// Recursion ends where a field has no dependents or the control is not found.
         /// </summary>
-        private void ResetChildFields(int senderCustomFieldID, int layoutRowID, int childControlTypeID) {
+        private void ResetChildFields(int senderCustomFieldID, int layoutRowID, CFControlType childControlType) {
             List<CustomFieldInfo> parents = allCFs.Where(p => p.ParentCustomFieldID == senderCustomFieldID).ToList();
             if (parents.Any()) {
                 foreach (CustomFieldInfo parent in parents) {
-                    switch (childControlTypeID) {
-                        case 20:
+                    switch (childControlType) {
+                        case CFControlType.DropDownList:
                             DropDownList ddl = phCustomFields.FindControl((layoutRowID) + "_" + (parent.CustomFieldID) + "_ddl") as DropDownList;
                             if (ddl != null) {
                                 // Descendants are reset before this list, so the whole branch is
                                 // cleared bottom-up.
-                                this.ResetChildFields(parent.CustomFieldID, layoutRowID, 20);
+                                this.ResetChildFields(parent.CustomFieldID, layoutRowID, CFControlType.DropDownList);
                                 
                                 if (ddl.Items.FindByValue("-1") != null) {
                                     ListItem selectLI = ddl.Items.FindByValue("-1");
@@ -335,9 +336,9 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                                 }
                          
                                 for (int i = 0; i < customFieldItems.Count; i++) {
-                                    if (customFieldItems[i].GetRows() == 20 &&
+                                    if (customFieldItems[i].GetControlType() == CFControlType.DropDownList &&
                                         customFieldItems[i].GetId() == senderCustomFieldID &&
-                                        customFieldItems[i].GetColumns() == parent.CustomFieldID
+                                        customFieldItems[i].GetChildFieldId() == parent.CustomFieldID
                                        ) {
                                         customFieldItems.RemoveAt(i);
                                         break;
@@ -346,10 +347,10 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                             }
                             break;
 
-                        case 23:
+                        case CFControlType.CheckBoxList:
                             CheckBoxList cblst = phCustomFields.FindControl((layoutRowID) + "_" + (parent.CustomFieldID) + "_0") as CheckBoxList;
                             if (cblst != null) {
-                                this.ResetChildFields(parent.CustomFieldID, layoutRowID, 23);
+                                this.ResetChildFields(parent.CustomFieldID, layoutRowID, CFControlType.CheckBoxList);
                                 // For checkbox lists the wrapping div is hidden as well, located
                                 // by field ID and ModuleId.
                                 HtmlGenericControl childrenDIV = phCustomFields.FindControl("cfDiv_" + (parent.CustomFieldID) + "_" + ModuleId) as HtmlGenericControl;
@@ -358,12 +359,12 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                                 }
                                 cblst.Items.Clear();
                                 cblst.Enabled = false;
-                                // Only the first matching type 23 entry for this parent/child pair
-                                // is removed.
+                                // Only the first matching checkbox list entry for this parent/child
+                                // pair is removed.
                                 for (int i = 0; i < customFieldItems.Count; i++) {
-                                    if (customFieldItems[i].GetRows() == 23 &&
+                                    if (customFieldItems[i].GetControlType() == CFControlType.CheckBoxList &&
                                         customFieldItems[i].GetId() == senderCustomFieldID &&
-                                        customFieldItems[i].GetColumns() == parent.CustomFieldID
+                                        customFieldItems[i].GetChildFieldId() == parent.CustomFieldID
                                        ) {
                                         customFieldItems.RemoveAt(i);
                                         break;
