@@ -25,7 +25,7 @@ namespace EvriRen.Modules.LanraVexNews.Search
         {
             /// <summary>
             /// Picks the cast from the runtime type of the descriptor's data, then looks the
-            /// control up in the container by the descriptor's label text. The type check and the
+            /// control up in the container by the descriptor's input id. The type check and the
             /// control found must agree: if the named control is of another type, the cast gives
             /// null and nothing is returned for it. A RadioButton is a CheckBox subclass, so it
             /// takes the CheckBox branch.
@@ -38,31 +38,31 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 {
                     // FindControl searches only the container's naming container, so a field
                     // nested under another naming container is not found here.
-                    var textbox = container.FindControl(ctx.GetLabelText()) as System.Web.UI.WebControls.TextBox;
+                    var textbox = container.FindControl(ctx.GetInputId()) as System.Web.UI.WebControls.TextBox;
                     if (textbox != null)
                         return textbox.ClientID;
                 }
                 else if (ctx.GetData() is System.Web.UI.WebControls.RadioButtonList)
                 {
-                    var radioButtonList = container.FindControl(ctx.GetLabelText()) as System.Web.UI.WebControls.RadioButtonList;
+                    var radioButtonList = container.FindControl(ctx.GetInputId()) as System.Web.UI.WebControls.RadioButtonList;
                     if (radioButtonList != null)
                         return radioButtonList.ClientID;
                 }
                 else if (ctx.GetData() is System.Web.UI.WebControls.CheckBoxList)
                 {
-                    var checkBoxList = container.FindControl(ctx.GetLabelText()) as System.Web.UI.WebControls.CheckBoxList;
+                    var checkBoxList = container.FindControl(ctx.GetInputId()) as System.Web.UI.WebControls.CheckBoxList;
                     if (checkBoxList != null)
                         return checkBoxList.ClientID;
                 }
                 else if (ctx.GetData() is System.Web.UI.WebControls.CheckBox)
                 {
-                    var checkBox = container.FindControl(ctx.GetLabelText()) as System.Web.UI.WebControls.CheckBox;
+                    var checkBox = container.FindControl(ctx.GetInputId()) as System.Web.UI.WebControls.CheckBox;
                     if (checkBox != null)
                         return checkBox.ClientID;
                 }
                 else if (ctx.GetData() is System.Web.UI.WebControls.ListBox)
                 {
-                    var listbox = container.FindControl(ctx.GetLabelText()) as System.Web.UI.WebControls.ListBox;
+                    var listbox = container.FindControl(ctx.GetInputId()) as System.Web.UI.WebControls.ListBox;
                     if (listbox != null)
                         return listbox.ClientID;
                 }
@@ -82,31 +82,31 @@ namespace EvriRen.Modules.LanraVexNews.Search
                 // element, so client script can find the validator through it.
                 if (ctx.GetData() is System.Web.UI.WebControls.TextBox)
                 {
-                    var textbox = container.FindControl(ctx.GetLabelText()) as System.Web.UI.WebControls.TextBox;
+                    var textbox = container.FindControl(ctx.GetInputId()) as System.Web.UI.WebControls.TextBox;
                     if (textbox != null)
                         textbox.Attributes.Add("RelatedValidator", value);
                 }
                 else if (ctx.GetData() is System.Web.UI.WebControls.RadioButtonList)
                 {
-                    var radioButtonList = container.FindControl(ctx.GetLabelText()) as System.Web.UI.WebControls.RadioButtonList;
+                    var radioButtonList = container.FindControl(ctx.GetInputId()) as System.Web.UI.WebControls.RadioButtonList;
                     if (radioButtonList != null)
                         radioButtonList.Attributes.Add("RelatedValidator", value);
                 }
                 else if (ctx.GetData() is System.Web.UI.WebControls.CheckBoxList)
                 {
-                    var checkBoxList = container.FindControl(ctx.GetLabelText()) as System.Web.UI.WebControls.CheckBoxList;
+                    var checkBoxList = container.FindControl(ctx.GetInputId()) as System.Web.UI.WebControls.CheckBoxList;
                     if (checkBoxList != null)
                         checkBoxList.Attributes.Add("RelatedValidator", value);
                 }
                 else if (ctx.GetData() is System.Web.UI.WebControls.CheckBox)
                 {
-                    var checkBox = container.FindControl(ctx.GetLabelText()) as System.Web.UI.WebControls.CheckBox;
+                    var checkBox = container.FindControl(ctx.GetInputId()) as System.Web.UI.WebControls.CheckBox;
                     if (checkBox != null)
                         checkBox.Attributes.Add("RelatedValidator", value);
                 }
                 else if (ctx.GetData() is System.Web.UI.WebControls.ListBox)
                 {
-                    var listbox = container.FindControl(ctx.GetLabelText()) as System.Web.UI.WebControls.ListBox;
+                    var listbox = container.FindControl(ctx.GetInputId()) as System.Web.UI.WebControls.ListBox;
                     if (listbox != null)
                         listbox.Attributes.Add("RelatedValidator", value);
                 }

@@ -840,23 +840,23 @@ namespace EvriRen.Modules.LanraVexNews.Search {
         /// </summary>
         private class ControlDescriptor {
             private string controlId;
-            private string labelText;
+            private string inputId;
             private object data;
-            private string cssClass;
+            private string labelText;
             
             /// <summary>
             /// Initializes a new instance of the <see cref="ControlDescriptor"/> class.
             /// </summary>
-            /// <param name="a">The a.</param>
-            /// <param name="c">The c.</param>
-            /// <param name="e">The e.</param>
-            /// <param name="l">The l.</param>
-            public ControlDescriptor(string a, string c, object e, string l) {
+            /// <param name="controlId">The id of the label.</param>
+            /// <param name="inputId">The id of the input.</param>
+            /// <param name="input">The input.</param>
+            /// <param name="labelText">The text of the label.</param>
+            public ControlDescriptor(string controlId, string inputId, object input, string labelText) {
                 // The descriptor simply holds the four values; none of them is checked for null.
-                this.SetControlId(a);
-                this.SetLabelText(c);
-                this.SetData(e);
-                this.SetCssClass(l);
+                this.SetControlId(controlId);
+                this.SetInputId(inputId);
+                this.SetData(input);
+                this.SetLabelText(labelText);
             }
             
             /// <summary>
@@ -876,19 +876,19 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             }
             
             /// <summary>
-            /// Gets the label text.
+            /// Gets the input id.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public string GetLabelText() {
-                return this.labelText;
+            public string GetInputId() {
+                return this.inputId;
             }
             
             /// <summary>
-            /// Sets the label text.
+            /// Sets the input id.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetLabelText(string a) {
-                this.labelText = a;
+            public void SetInputId(string a) {
+                this.inputId = a;
             }
             
             /// <summary>
@@ -908,19 +908,19 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             }
             
             /// <summary>
-            /// Gets the CSS class.
+            /// Gets the label text.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public string GetCssClass() {
-                return this.cssClass;
+            public string GetLabelText() {
+                return this.labelText;
             }
             
             /// <summary>
-            /// Sets the CSS class.
+            /// Sets the label text.
             /// </summary>
             [System.Runtime.CompilerServices.SpecialName()]
-            public void SetCssClass(string a) {
-                this.cssClass = a;
+            public void SetLabelText(string a) {
+                this.labelText = a;
             }
         }
         
@@ -947,12 +947,12 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             /// <summary>
             /// Registers an update for a label in the container.
             /// </summary>
-            /// <param name="a">The a.</param>
-            /// <param name="c">The c.</param>
-            /// <param name="e">The e.</param>
-            /// <param name="l">The l.</param>
-            public void AddUpdate(string a, string c, object e, string l) {
-                this.updates.Add(new ViewLanraVexNewsSearch.ControlDescriptor(a, c, e, l));
+            /// <param name="labelId">The id of the label.</param>
+            /// <param name="inputId">The id of the input.</param>
+            /// <param name="input">The input.</param>
+            /// <param name="labelText">The text of the label.</param>
+            public void AddUpdate(string labelId, string inputId, object input, string labelText) {
+                this.updates.Add(new ViewLanraVexNewsSearch.ControlDescriptor(labelId, inputId, input, labelText));
             }
             
             /// <summary>
@@ -962,7 +962,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             /// <param name="c">The c.</param>
             /// <param name="e">The e.</param>
             public void AddStaticUpdate(string a, string c, object e) {
-                // Static updates always carry a null CSS class, so Render never rewrites the text
+                // Static updates always carry a null label text, so Render never rewrites the text
                 // of their targets.
                 this.staticUpdates.Add(new ViewLanraVexNewsSearch.ControlDescriptor(a, c, e, null));
             }
@@ -979,13 +979,13 @@ namespace EvriRen.Modules.LanraVexNews.Search {
                     // error.
                     System.Web.UI.WebControls.Label label = (this.container.FindControl(descriptor.GetControlId()) as System.Web.UI.WebControls.Label);
                     if ((label != null)) {
-                        // The label text is replaced only when a CSS class is given. Otherwise the
+                        // The label text is replaced only when a new text is given. Otherwise the
                         // existing text stays, and only the field attribute below is applied.
-                        if ((string.IsNullOrEmpty(descriptor.GetCssClass()) == false)) {
+                        if ((string.IsNullOrEmpty(descriptor.GetLabelText()) == false)) {
                             label.Text = (StringTable.LocalizedStringTable.GetString(23846) 
                                         + (this.GetFieldClientId(descriptor) 
                                         + (StringTable.LocalizedStringTable.GetString(2000) 
-                                        + (descriptor.GetCssClass() + StringTable.LocalizedStringTable.GetString(23874)))));
+                                        + (descriptor.GetLabelText() + StringTable.LocalizedStringTable.GetString(23874)))));
                         }
                         // The label's rendered ClientID is used here, not the registered id,
                         // because the client-side markup refers to the rendered id.
