@@ -472,7 +472,7 @@ namespace EvriRen.Modules.LanraVexNews.Search {
             // The friendly-URL provider gets the tab id followed by the query. NavigateURL instead
             // takes the query split on "&" into name=value parameters with empty segments removed,
             // so the doubled ampersands from the builders above have no effect there.
-            if (_UseFriendlyUrls) Redirect(FriendlyUrlProvider.Instance().FriendlyUrl(new TabController().GetTab(resultsTabId, PortalId, false), "" + resultsTabId.ToString() + query));
+            if (_UseFriendlyUrls) Redirect(FriendlyUrlProvider.Instance().FriendlyUrl(new TabController().GetTab(resultsTabId, PortalId, false), resultsTabId + query));
             else
                 Redirect(Globals.NavigateURL(resultsTabId, "", query.Split("&".ToCharArray(), StringSplitOptions.RemoveEmptyEntries)));
         }
